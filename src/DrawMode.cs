@@ -8,7 +8,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using IndieStudio.DrawingAndColoring.Logic;
-using AssemblyCSharp;
 using Object = UnityEngine.Object;
 
 [RequireComponent(typeof(Camera))]
@@ -349,9 +348,9 @@ public class DrawMode : Game
         foreach (var group in itemGroups)
         {
             if (group.items == null || group.items.Length <= 0) continue;
-            // Unity's int Random.Range excludes its upper bound, so with Length - 1 the last item
-            // of a group is never picked; a group with one item always yields index 0.
-            int randomItem = UnityEngine.Random.Range(0, group.items.Length - 1);
+            // Unity's int Random.Range excludes its upper bound, so any item of a group can be
+            // picked; a group with one item always yields index 0.
+            int randomItem = UnityEngine.Random.Range(0, group.items.Length);
             itemsGroupsRandomed[group.name] = group.items[randomItem];
         }
         // The dictionary is shuffled so items are equipped in a random order; the order decides
@@ -639,10 +638,9 @@ public class DrawMode : Game
     {
         if (humanSoundEffect)
         {
-            // The int overload excludes the maximum, so the last clip in the list is never played;
-            // an empty list makes the range (0, -1), which returns 0 and then indexes out of
-            // range.
-            AudioClip clip = soundEffectList[UnityEngine.Random.Range(0, soundEffectList.Length - 1)] as AudioClip;
+            // The int overload excludes the maximum, so any clip in the list can play; an empty
+            // list makes the range (0, 0), which returns 0 and then indexes out of range.
+            AudioClip clip = soundEffectList[UnityEngine.Random.Range(0, soundEffectList.Length)] as AudioClip;
             AudioUtils.PlaySound(GetComponent<AudioSource>(), clip);
         }
     }

@@ -131,6 +131,7 @@ public class EquippableItem : CheckedMonoBehaviour,IBeginDragHandler, IDragHandl
 		// The snap target is the scene start position with z dropped to 0, so an item placed at
 		// nonzero z is still matched only on x and y.
 		correctPosition = new Vector3(this.transform.position.x, this.transform.position.y);
+		CreateShining();
 	}
 
 	void OnDestroy()

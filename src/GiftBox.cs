@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
-using IndieStudio.DrawingAndColoring.Advertisements;
 
 public class GiftBox : MonoBehaviour {
 

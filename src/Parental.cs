@@ -84,7 +84,7 @@ public class Parental : MonoBehaviour {
 			hide();
 			GetComponent<PopupOpener>().OpenPopup();
 		}else{
-			
+			resetData();
 		}
 	}
 	

@@ -4,6 +4,7 @@ using UnityEngine.UI;
 using System.Collections.Generic;
 using System.Linq;
 using System;
+using IndieStudio.DrawingAndColoring.Logic;
 using Object = UnityEngine.Object;
 
 /// <summary>

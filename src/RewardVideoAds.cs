@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using UnityEngine.UI;
+using IndieStudio.DrawingAndColoring.Logic;
 
 /// <summary>
 /// Picks which ad source a reward request uses and grants the outfit item once an ad is shown.
@@ -607,8 +608,6 @@ public class RewardVideoAds : MonoBehaviour
                 case 7:
                     {
                             // Self ads readiness is reported by SelfAds.IsInterstitialAdsReady.
-                            // Because that check currently returns false, this search effectively
-                            // begins at Appmediation.
                             if (SelfAds.IsInterstitialAdsReady())
                             {
                                 adIndex = 8;

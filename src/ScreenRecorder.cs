@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.IO;
-using IndieStudio.Common;
 using UnityEngine.SceneManagement;
 
 /// <summary>

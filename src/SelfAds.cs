@@ -22,27 +22,27 @@ public class SelfAds : MonoBehaviour
 	private SelfAdsList.SelfAdsItem currentAd;
 
 	/// <summary>
-	/// The static accessors return fixed values. The interstitial path and the reward rotation
-	/// therefore never see self ads as ready.
+	/// The static accessors answer from the live instance: null or false while there is none or
+	/// its config has not loaded.
 	/// </summary>
 	public static SelfAdsList.SelfAdsItem GetRandomAds()
 	{
-		return null;
+		return instance != null ? instance.GetRandomItemAds() : null;
 	}
 
 	public static SelfAdsList.SelfAdsItem GetRandomFeature()
 	{
-		return null;
+		return instance != null ? instance.GetRandomItemFeature() : null;
 	}
 
 	public static bool IsAdsReady()
 	{
-		return false;
+		return instance != null && instance.isAdsLoaded;
 	}
 
 	public static bool IsInterstitialAdsReady()
 	{
-		return false;
+		return IsAdsReady() && instance.listAds.enableInterstitial;
 	}
 
 	void Awake()

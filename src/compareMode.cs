@@ -6,6 +6,7 @@ using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using UnityEngine.Events;
 using Ricimi;
+using IndieStudio.DrawingAndColoring.Logic;
 using Object = UnityEngine.Object;
 using Random = UnityEngine.Random;
 
@@ -346,7 +347,7 @@ public class CompareMode : Game
             {
                 if (p.items.Length > 0)
                 {
-                    int number = UnityEngine.Random.Range(0, p.items.Length - 1);
+                    int number = UnityEngine.Random.Range(0, p.items.Length);
                     myItemDefault[p.name] = p.items[number];
                 }
             }
@@ -716,8 +717,8 @@ public class CompareMode : Game
     {
         if (humanSoundEffect)
         {
-            // Clip chosen with Random.Range(0, Length - 1) over the loaded list.
-            AudioClip myclip = soundEffectList[Random.Range(0, soundEffectList.Length - 1)] as AudioClip;
+            // Clip chosen with Random.Range(0, Length) over the loaded list.
+            AudioClip myclip = soundEffectList[Random.Range(0, soundEffectList.Length)] as AudioClip;
             AudioUtils.PlaySound(GetComponent<AudioSource>(), myclip);
         }
 
@@ -1229,7 +1230,7 @@ public class CompareMode : Game
         }
         else
         {
-            itemsInSelectedGroup[itemIndex].GetIcon(out spr, out color);
+            itemsInSelectedGroup[itemIndex].GetIcon(ref spr, ref color);
             img.sprite = spr;
         }
         img.color = color;
@@ -1441,6 +1442,7 @@ public class CompareMode : Game
         Text textStatus = popupScreenshot.GetComponentInChildren<Text>();
         textStatus.text = msg;
         Button btnShare = popupScreenshot.transform.Find("ShareButton").GetComponent<Button>();
+        btnShare.onClick.RemoveAllListeners();
         btnShare.onClick.AddListener(() =>
         {
             if (path != null)
