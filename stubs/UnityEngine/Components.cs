@@ -27,7 +27,7 @@ namespace UnityEngine
             {
                 foreach (Camera c in FindObjectsOfType<Camera>())
                 {
-                    if (c.enabled && c.gameObject.activeInHierarchy && c.gameObject.tag == "MainCamera")
+                    if (c.isActiveAndEnabled && c.gameObject.tag == "MainCamera")
                     {
                         return c;
                     }
@@ -85,11 +85,22 @@ namespace UnityEngine
         public Color color { get => m_Color; set => m_Color = value; }
 
         /// <summary>
-        /// Centred on the object's position, sized as the sprite's bounds scaled by lossyScale;
-        /// zero size without a sprite.
+        /// The sprite's local bounds scaled by lossyScale and moved to the object's position (so a
+        /// centred pivot gives a box centred on it); zero size without a sprite.
         /// </summary>
-        public override Bounds bounds => new Bounds(transform.position,
-            m_Sprite == null ? Vector3.zero : Vector3.Scale(m_Sprite.bounds.size, transform.lossyScale));
+        public override Bounds bounds
+        {
+            get
+            {
+                if (m_Sprite == null)
+                {
+                    return base.bounds;
+                }
+                Bounds local = m_Sprite.bounds;
+                Vector3 scale = transform.lossyScale;
+                return new Bounds(transform.position + Vector3.Scale(local.center, scale), Vector3.Scale(local.size, scale));
+            }
+        }
     }
 
     /// <summary>
@@ -308,7 +319,7 @@ namespace UnityEngine
             List<Collider2D> hits = new List<Collider2D>();
             foreach (Collider2D c in Object.FindObjectsOfType<Collider2D>())
             {
-                SpriteRenderer sr = c.enabled && c.gameObject.activeInHierarchy ? c.GetComponent<SpriteRenderer>() : null;
+                SpriteRenderer sr = c.isActiveAndEnabled ? c.GetComponent<SpriteRenderer>() : null;
                 if (sr == null)
                 {
                     continue;
