@@ -191,6 +191,10 @@ public static class Scenes
         modeType.GetField("itemGroups").SetValue(mode, groups);
         modeType.GetField("itemsEquippedByDefault").SetValue(mode, new EquippableItem[0]);
         modeType.GetField("slotsThatCantBeEmpty").SetValue(mode, cantBeEmpty);
+        foreach (string sprite in new[] { "btn_item", "btn_item_equipped", "btn_item_group", "btn_item_group_selected" })
+        {
+            modeType.GetField(sprite)?.SetValue(mode, Build.Sprite(sprite));
+        }
 
         Transform canvas = Build.Obj("Canvas", null, typeof(RectTransform)).transform;
         GameObject status = Build.UI("StatusPanel", canvas, typeof(Image));
@@ -265,10 +269,6 @@ public static class Scenes
     /// </summary>
     static void CompareParts(CompareMode mode, Transform canvas)
     {
-        mode.btn_item = Build.Sprite("btn_item");
-        mode.btn_item_equipped = Build.Sprite("btn_item_equipped");
-        mode.btn_item_group = Build.Sprite("btn_item_group");
-        mode.btn_item_group_selected = Build.Sprite("btn_item_group_selected");
         foreach (var (scroll, panel, button, method) in new[] { ("ScrollRectItemGroups", "PanelItemGroups", "BtnItemGroup", "OnItemGroupBtnPressed"), ("ScrollRectItems", "PanelItems", "BtnItem", "OnItemBtnPressed") })
         {
             GameObject rect = Build.UI(scroll, canvas, typeof(ScrollRect), typeof(MovingTest), typeof(ScrollToSelected));

@@ -39,9 +39,8 @@ public class CheckedMonoBehaviour : MonoBehaviour
     }
 
     /// <summary>
-    /// Fills every [AutoLink] field, then logs an error for each inspector or [AutoLink] field
-    /// left null without [CanBeNull], each empty array without [CanBeEmpty] and each zero number
-    /// without [CanBeZero].
+    /// Fills every [AutoLink] field, then logs an error for each inspector field left null without
+    /// [CanBeNull], each empty array without [CanBeEmpty] and each zero number without [CanBeZero].
     /// </summary>
     protected virtual void OnAwake()
     {
@@ -50,13 +49,11 @@ public class CheckedMonoBehaviour : MonoBehaviour
         {
             foreach (FieldInfo field in type.GetFields(flags))
             {
-                bool autoLink = field.IsDefined(typeof(AutoLinkAttribute));
-                if (autoLink)
+                if (field.IsDefined(typeof(AutoLinkAttribute)))
                 {
                     field.SetValue(this, GetComponent(field.FieldType));
                 }
-                bool inspector = (field.IsPublic || field.IsDefined(typeof(SerializeField))) && !field.IsDefined(typeof(HideInInspector));
-                if (autoLink || inspector)
+                if ((field.IsPublic || field.IsDefined(typeof(SerializeField))) && !field.IsDefined(typeof(HideInInspector)))
                 {
                     CheckField(field, field.GetValue(this));
                 }

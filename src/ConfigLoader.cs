@@ -26,9 +26,8 @@ public static class ConfigLoader
         string value = defaultValue;
         if (string.IsNullOrEmpty(www.error))
         {
-            // A leading byte order mark is dropped; the first '=' splits a line, so a value may
-            // itself contain '='.
-            foreach (string line in www.text.TrimStart('\uFEFF').Split('\n'))
+            // The first '=' splits a line, so a value may itself contain '='.
+            foreach (string line in www.text.Split('\n'))
             {
                 int separator = line.IndexOf('=');
                 if (separator > 0 && line.Substring(0, separator).Trim() == key)

@@ -24,8 +24,6 @@ namespace UnityEngine
 
         public virtual string name { get { return objectName; } set { objectName = value; } }
 
-        public int GetInstanceID() { return id; }
-
         public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
         static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.destroyed; }
@@ -85,12 +83,6 @@ namespace UnityEngine
         }
 
         public static T FindObjectOfType<T>() where T : Object { return FindObjectsOfType<T>().FirstOrDefault(); }
-
-        public static Object FindObjectOfType(Type type)
-        {
-            return EngineHost.LiveObjects().Where(g => g.activeInHierarchy)
-                .SelectMany(g => g.components).FirstOrDefault(c => type.IsInstanceOfType(c));
-        }
 
         public static T[] FindObjectsOfType<T>() where T : Object
         {
@@ -184,7 +176,7 @@ namespace UnityEngine
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     bool serialized = IsEngineType(t) || f.IsPublic || f.IsDefined(typeof(SerializeField), false);
-                    if (serialized && !f.IsNotSerialized && !f.IsInitOnly)
+                    if (serialized && !f.IsDefined(typeof(NonSerializedAttribute), false) && !f.IsInitOnly)
                     {
                         f.SetValue(to, CopyValue(f.GetValue(from), map));
                     }
@@ -218,7 +210,7 @@ namespace UnityEngine
                     return newList;
             }
             Type type = value.GetType();
-            if (type.IsClass && type.IsSerializable && !(value is Delegate) && !(type.Namespace ?? "").StartsWith("System"))
+            if (type.IsClass && type.IsDefined(typeof(SerializableAttribute), false) && !(value is Delegate) && !(type.Namespace ?? "").StartsWith("System"))
             {
                 object copy = Activator.CreateInstance(type, true);
                 CopyFields(value, copy, map);
@@ -485,8 +477,6 @@ namespace UnityEngine
 
         public Vector3 lossyScale { get { return parent == null ? localScaleValue : Vector3.Scale(parent.lossyScale, localScaleValue); } }
 
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-
         public Vector3 TransformPoint(Vector3 point) { return position + rotation * Vector3.Scale(lossyScale, point); }
 
         public Vector3 InverseTransformPoint(Vector3 point)
@@ -498,12 +488,10 @@ namespace UnityEngine
 
         public Transform parent { get { return parentTransform; } set { SetParent(value, true); } }
 
-        public void SetParent(Transform newParent) { SetParent(newParent, true); }
-
         /// <summary>
         /// Moves under a new parent; the world pose stays unless told otherwise. Activation follows.
         /// </summary>
-        public void SetParent(Transform newParent, bool worldPositionStays)
+        public void SetParent(Transform newParent, bool worldPositionStays = true)
         {
             bool was = gameObject.activeInHierarchy;
             SetParentQuiet(newParent, worldPositionStays);
@@ -580,7 +568,6 @@ namespace UnityEngine
     {
         Vector2 size = new Vector2(100, 100);
         public Vector2 anchorMin = new Vector2(0.5f, 0.5f);
-        public Vector2 anchorMax = new Vector2(0.5f, 0.5f);
 
         public Vector2 anchoredPosition
         {
@@ -655,7 +642,6 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
-        public float progress { get { return isDone ? 1f : 0f; } }
     }
 
     /// <summary>
@@ -676,7 +662,6 @@ namespace UnityEngine
     {
         public static float time { get { return EngineHost.time; } }
         public static float deltaTime { get { return EngineHost.DeltaTime; } }
-        public static int frameCount { get { return EngineHost.frame; } }
     }
 
     public static class Screen
@@ -687,7 +672,7 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None, Escape, Return, Space, Backspace,
+        None, Escape, Space,
         A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
         Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9
     }
