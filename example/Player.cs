@@ -5,7 +5,8 @@
 //   color PATH R G B | show [PATH] | quit
 // Settings (environment): DRESSUP_DATA (persistent data folder), DRESSUP_WEB (folder standing in for
 // the web), DRESSUP_PLATFORM (e.g. Android; a desktop player by default), DRESSUP_PERMISSION (grant or
-// deny: the answer the phone's permission dialog gives), DRESSUP_SEED (random seed).
+// deny: the answer the phone's permission dialog gives), DRESSUP_TV (1: the phone says it is a TV),
+// DRESSUP_SEED (random seed).
 using System;
 using System.Globalization;
 using System.Linq;
@@ -27,6 +28,10 @@ public static class Player
         EngineHost.Platform = Enum.TryParse(Environment.GetEnvironmentVariable("DRESSUP_PLATFORM"), true, out RuntimePlatform platform)
             ? platform : RuntimePlatform.LinuxPlayer;
         AndroidPermissionsManager.DialogAnswer = Environment.GetEnvironmentVariable("DRESSUP_PERMISSION") == "grant";
+        if (Environment.GetEnvironmentVariable("DRESSUP_TV") == "1")
+        {
+            AndroidJavaObject.Answers["getCurrentModeType"] = 4;
+        }
         if (int.TryParse(Environment.GetEnvironmentVariable("DRESSUP_SEED"), out int seed))
         {
             UnityEngine.Random.InitState(seed);

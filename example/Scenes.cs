@@ -14,6 +14,9 @@ using UnityEngine.UI;
 /// </summary>
 public static class Scenes
 {
+    /// <summary>The Gallery's theme, one asset for every load of the scene, as in Unity.</summary>
+    static readonly AudioClip GalleryTheme = new AudioClip("gallery_theme", 120);
+
     public static void Register()
     {
         EngineHost.RegisterScene("Menu", Menu);
@@ -202,7 +205,9 @@ public static class Scenes
         status.SetActive(false);
         helper.textMode = Build.Text("TextMode", canvas, "");
         helper.textLevel = Build.Text("TextLevel", canvas, "");
-        helper.helpButton = Build.Button("BtnHelp", canvas).gameObject;
+        // In VS the help button shows the model doll again (and shrinks it back).
+        helper.helpButton = Build.Button("BtnHelp", canvas, modeType == typeof(CompareMode) ? mode : null,
+            "ButtonMiniDollClick").gameObject;
 
         GameObject dolls = Build.UI("PanelDollSelection", canvas, typeof(PopupOpener));
         dolls.GetComponent<PopupOpener>().popupPrefab = EngineHost.Asset(PopupPrefab("PopupDollSelection", "Choose your doll!"));
@@ -257,7 +262,9 @@ public static class Scenes
     {
         GameObject popup = PopupPrefab("PopupWin", "You win!");
         popup.AddComponent(winType);
-        Build.Add<AudioSource>(popup).clip = new AudioClip("win", 2);
+        AudioSource sound = Build.Add<AudioSource>(popup);
+        sound.clip = new AudioClip("win", 2);
+        sound.playOnAwake = true;
         winType.GetField("textLevel").SetValue(popup.GetComponent(winType), Build.Text("TextLevel", popup.transform, ""));
         Button next = Build.Button("Continue", popup.transform, popup.GetComponent(winType), "OnContinueClick");
         next.onClick.AddPersistentListener(popup.GetComponent<Popup>(), "Close");
@@ -314,7 +321,7 @@ public static class Scenes
         cameraObject.tag = "MainCamera";
         var gallery = cameraObject.GetComponent<Gallery>();
         GameObject player = Build.Obj("MusicPlayer", null, typeof(PersistentMusicPlayer));
-        player.GetComponent<AudioSource>().clip = new AudioClip("gallery_theme", 120);
+        player.GetComponent<AudioSource>().clip = GalleryTheme;
 
         Transform canvas = Build.Obj("Canvas", null, typeof(RectTransform)).transform;
         Build.Popup("PopupNotify", canvas, "");

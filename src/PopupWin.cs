@@ -39,8 +39,8 @@ public class PopupWin : MonoBehaviour {
 
         if (puzzleMode != null)
         {
-            // The level number is zero-based and shown one-based: level 0 displays "1".
-            textLevel.text = (puzzleMode.GetCurrentGameLevelNumber() + 1) + "";
+            // The level number is shown as the mode counts it: level 1 displays "1".
+            textLevel.text = puzzleMode.GetCurrentGameLevelNumber() + "";
         }
 	}
 

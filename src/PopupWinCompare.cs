@@ -39,8 +39,8 @@ public class PopupWinCompare : MonoBehaviour {
 
         if (compareMode != null)
         {
-            // The level number is zero-based and shown one-based: level 0 displays "1".
-            textLevel.text = (compareMode.GetCurrentGameLevelNumber() + 1) + "";
+            // The level number is shown as the mode counts it: level 1 displays "1".
+            textLevel.text = compareMode.GetCurrentGameLevelNumber() + "";
         }
 	}
 

@@ -237,6 +237,17 @@ namespace UnityEngine
         public AudioClip clip { get => m_Clip; set => m_Clip = value; }
         public float volume { get => m_Volume; set => m_Volume = value; }
 
+        /// <summary>Set by the scene: the clip plays when the source is enabled (off unless set).</summary>
+        public bool playOnAwake { get; set; }
+
+        void OnEnable()
+        {
+            if (playOnAwake)
+            {
+                Play();
+            }
+        }
+
         /// <summary>True while a clip started by Play or PlayOneShot still has time left.</summary>
         public bool isPlaying => Time.time < m_EndTime;
 

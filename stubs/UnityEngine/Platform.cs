@@ -250,6 +250,12 @@ namespace UnityEngine
     {
         readonly string className;
 
+        /// <summary>
+        /// What the phone answers, by method or field name, as the host set it (e.g.
+        /// "getCurrentModeType" 4 on a TV); anything else gets the default answer.
+        /// </summary>
+        public static readonly Dictionary<string, object> Answers = new Dictionary<string, object>();
+
         public AndroidJavaObject(string className, params object[] args)
         {
             this.className = className;
@@ -258,7 +264,6 @@ namespace UnityEngine
         public void Call(string methodName, params object[] args) => Invoke<object>(methodName, args);
         public T Call<T>(string methodName, params object[] args) => Invoke<T>(methodName, args);
         public void CallStatic(string methodName, params object[] args) => Invoke<object>(methodName, args);
-        public T CallStatic<T>(string methodName, params object[] args) => Invoke<T>(methodName, args);
 
         /// <summary>
         /// Reads a static field: a string field gives its own name, an object field a new
@@ -280,7 +285,8 @@ namespace UnityEngine
         }
 
         T Result<T>(string member) =>
-            typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(className + "." + member) : default;
+            Answers.TryGetValue(member, out object answer) ? (T)answer
+            : typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(className + "." + member) : default;
 
         public override string ToString() => className;
     }
