@@ -76,6 +76,8 @@ namespace AppMediation.Api
     {
         private bool m_Loaded;
 
+        protected virtual string Kind { get { return "interstitial"; } }
+
         public void Load()
         {
             m_Loaded = true;
@@ -91,35 +93,16 @@ namespace AppMediation.Api
             if (m_Loaded)
             {
                 m_Loaded = false;
-                EngineHost.Print("ad", "interstitial shown: AppMediation");
+                EngineHost.Print("ad", Kind + " shown: AppMediation");
             }
         }
     }
 
     /// <summary>
-    /// Full-screen rewarded video.
+    /// Full-screen rewarded video, loaded and shown like the interstitial.
     /// </summary>
-    public class AMRewardedVideo
+    public class AMRewardedVideo : AMInterstitial
     {
-        private bool m_Loaded;
-
-        public void Load()
-        {
-            m_Loaded = true;
-        }
-
-        public bool IsLoaded()
-        {
-            return m_Loaded;
-        }
-
-        public void Show()
-        {
-            if (m_Loaded)
-            {
-                m_Loaded = false;
-                EngineHost.Print("ad", "rewarded video shown: AppMediation");
-            }
-        }
+        protected override string Kind { get { return "rewarded video"; } }
     }
 }

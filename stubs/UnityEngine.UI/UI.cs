@@ -51,10 +51,6 @@ namespace UnityEngine.UI
     /// </summary>
     public class Selectable : Behaviour
     {
-        private bool m_Interactable = true;
-
-        public bool interactable { get => m_Interactable; set => m_Interactable = value; }
-
         /// <summary>Makes this object the current event system's selection, if there is one.</summary>
         public void Select()
         {

@@ -213,11 +213,6 @@ namespace UnityEngine
             m_Bools = new Dictionary<string, bool>(m_Bools) { [name] = value };
         }
 
-        public bool GetBool(string name)
-        {
-            return m_Bools.TryGetValue(name, out bool value) && value;
-        }
-
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
             return new AnimatorStateInfo { length = stateLength, normalizedTime = 0f };

@@ -150,37 +150,6 @@ namespace UnityEngine
         public static Quaternion Euler(Vector3 euler) => Euler(euler.x, euler.y, euler.z);
 
         /// <summary>
-        /// The angles that Euler turns back into this rotation, each in [0, 360).
-        /// </summary>
-        public Vector3 eulerAngles
-        {
-            get
-            {
-                double m12 = 2 * (y * z - w * x);
-                double ax, ay, az;
-                if (Math.Abs(m12) > 0.99999)
-                {
-                    ax = Math.Sign(-m12) * Math.PI / 2;
-                    ay = Math.Atan2(-2 * (x * z - w * y), 1 - 2 * (y * y + z * z));
-                    az = 0;
-                }
-                else
-                {
-                    ax = Math.Asin(-m12);
-                    ay = Math.Atan2(2 * (x * z + w * y), 1 - 2 * (x * x + y * y));
-                    az = Math.Atan2(2 * (x * y + w * z), 1 - 2 * (x * x + z * z));
-                }
-                return new Vector3(Degrees(ax), Degrees(ay), Degrees(az));
-            }
-        }
-
-        static float Degrees(double radians)
-        {
-            double d = radians * 180.0 / Math.PI % 360.0;
-            return (float)(d < 0 ? d + 360.0 : d);
-        }
-
-        /// <summary>
         /// The opposite rotation (the conjugate of a unit quaternion).
         /// </summary>
         public static Quaternion Inverse(Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);
@@ -270,14 +239,7 @@ namespace UnityEngine
         public static float Clamp01(float value) => Clamp(value, 0f, 1f);
         public static float Abs(float f) => Math.Abs(f);
         public static float Max(float a, float b) => a > b ? a : b;
-        public static float Min(float a, float b) => a < b ? a : b;
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
-
-        /// <summary>
-        /// Whether a and b differ by less than a tiny relative amount.
-        /// </summary>
-        public static bool Approximately(float a, float b) =>
-            Math.Abs(b - a) < Max(1e-6f * Max(Math.Abs(a), Math.Abs(b)), float.Epsilon * 8f);
 
         /// <summary>
         /// Moves t back and forth between 0 and length.

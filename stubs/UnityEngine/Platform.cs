@@ -66,18 +66,6 @@ namespace UnityEngine
         public static void SetString(string key, string value) => Set(key, value);
         public static bool HasKey(string key) => Prefs.ContainsKey(key);
 
-        public static void DeleteKey(string key)
-        {
-            Prefs.Remove(key);
-            Save();
-        }
-
-        public static void DeleteAll()
-        {
-            Prefs.Clear();
-            Save();
-        }
-
         static void Set(string key, object value)
         {
             Prefs[key] = value;
@@ -87,7 +75,7 @@ namespace UnityEngine
         /// <summary>
         /// Writes all values to the file.
         /// </summary>
-        public static void Save()
+        static void Save()
         {
             string path = Path.Combine(Application.persistentDataPath, "PlayerPrefs.json");
             File.WriteAllText(path, JsonConvert.SerializeObject(Prefs, Formatting.Indented));
