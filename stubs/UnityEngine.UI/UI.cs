@@ -10,9 +10,7 @@ namespace UnityEngine.UI
     /// </summary>
     public class Graphic : Behaviour
     {
-        private Color m_Color = Color.white;
-
-        public Color color { get => m_Color; set => m_Color = value; }
+        public Color color { get; set; } = Color.white;
     }
 
     /// <summary>
@@ -41,9 +39,7 @@ namespace UnityEngine.UI
     /// </summary>
     public class Image : Graphic
     {
-        private Sprite m_Sprite;
-
-        public Sprite sprite { get => m_Sprite; set => m_Sprite = value; }
+        public Sprite sprite { get; set; }
     }
 
     /// <summary>
@@ -107,12 +103,8 @@ namespace UnityEngine.UI
     /// </summary>
     public class ScrollRect : Behaviour
     {
-        private RectTransform m_Content;
-        private float m_HorizontalNormalizedPosition;
-        private float m_VerticalNormalizedPosition;
-
-        public RectTransform content { get => m_Content; set => m_Content = value; }
-        public float horizontalNormalizedPosition { get => m_HorizontalNormalizedPosition; set => m_HorizontalNormalizedPosition = value; }
-        public float verticalNormalizedPosition { get => m_VerticalNormalizedPosition; set => m_VerticalNormalizedPosition = value; }
+        public RectTransform content { get; set; }
+        public float horizontalNormalizedPosition { get; set; }
+        public float verticalNormalizedPosition { get; set; }
     }
 }

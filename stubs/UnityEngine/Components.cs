@@ -10,13 +10,11 @@ namespace UnityEngine
     /// </summary>
     public class Camera : Behaviour
     {
-        private bool m_Orthographic = true;
         private float m_OrthographicSize = 5f;
-        private RenderTexture m_TargetTexture;
 
-        public bool orthographic { get => m_Orthographic; set => m_Orthographic = value; }
+        public bool orthographic { get; set; } = true;
         public float orthographicSize { get => m_OrthographicSize; set => m_OrthographicSize = value; }
-        public RenderTexture targetTexture { get => m_TargetTexture; set => m_TargetTexture = value; }
+        public RenderTexture targetTexture { get; set; }
 
         /// <summary>
         /// The first live, active and enabled camera tagged "MainCamera", or null.
@@ -56,14 +54,10 @@ namespace UnityEngine
     /// </summary>
     public class Renderer : Component
     {
-        private bool m_Enabled = true;
-        private int m_SortingOrder;
-        private string m_SortingLayerName = "Default";
         private Material m_Material;
 
-        public bool enabled { get => m_Enabled; set => m_Enabled = value; }
-        public int sortingOrder { get => m_SortingOrder; set => m_SortingOrder = value; }
-        public string sortingLayerName { get => m_SortingLayerName; set => m_SortingLayerName = value; }
+        public int sortingOrder { get; set; }
+        public string sortingLayerName { get; set; } = "Default";
 
         /// <summary>The renderer's material; the same object as sharedMaterial (never copied).</summary>
         public Material material { get => m_Material; set => m_Material = value; }
@@ -79,10 +73,9 @@ namespace UnityEngine
     public class SpriteRenderer : Renderer
     {
         private Sprite m_Sprite;
-        private Color m_Color = Color.white;
 
         public Sprite sprite { get => m_Sprite; set => m_Sprite = value; }
-        public Color color { get => m_Color; set => m_Color = value; }
+        public Color color { get; set; } = Color.white;
 
         /// <summary>
         /// The sprite's local bounds scaled by lossyScale and moved to the object's position (so a
@@ -109,12 +102,10 @@ namespace UnityEngine
     public class SkinnedMeshRenderer : Renderer
     {
         private Mesh m_SharedMesh;
-        private bool m_UpdateWhenOffscreen;
-        private SkinQuality m_Quality;
 
         public Mesh sharedMesh { get => m_SharedMesh; set => m_SharedMesh = value; }
-        public bool updateWhenOffscreen { get => m_UpdateWhenOffscreen; set => m_UpdateWhenOffscreen = value; }
-        public SkinQuality quality { get => m_Quality; set => m_Quality = value; }
+        public bool updateWhenOffscreen { get; set; }
+        public SkinQuality quality { get; set; }
 
         /// <summary>
         /// Copies the shared mesh's vertices into the given mesh (there is no skinning here).
@@ -130,9 +121,7 @@ namespace UnityEngine
     /// </summary>
     public class MeshFilter : Component
     {
-        private Mesh m_Mesh;
-
-        public Mesh mesh { get => m_Mesh; set => m_Mesh = value; }
+        public Mesh mesh { get; set; }
     }
 
     /// <summary>
