@@ -60,12 +60,12 @@ public class AppmediationAdManager : MonoBehaviour
         rewardedVideoAd.Load();
     }
     /// <summary>
-    /// Needs InitAMInterstitial first, which AdSmartManager runs 5 s after start. Before that, both
-    /// fields are null.
+    /// False until InitAMInterstitial, which AdSmartManager runs 5 s after start, has created both
+    /// fields.
     /// </summary>
     public bool IsInterstitialReady()
     {
-        return interstitialAd.IsLoaded() || rewardedVideoAd.IsLoaded();
+        return interstitialAd != null && rewardedVideoAd != null && (interstitialAd.IsLoaded() || rewardedVideoAd.IsLoaded());
     }
     public void ShowInterstitial()
     {

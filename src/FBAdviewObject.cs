@@ -66,12 +66,12 @@ public class FBAdviewObject: MonoBehaviour
     }
 
     /// <summary>
-    /// Child 0 is the template. Show adds a clone as a new child, and Hide destroys only child 1,
-    /// so repeated Shows leave extra clones.
+    /// Child 0 is the template. Show adds a clone as a new child when none is up, and Hide destroys
+    /// child 1.
     /// </summary>
     public static void Show(GameObject gameObject)
     {
-        if (isLoaded == true)
+        if (isLoaded == true && gameObject.transform.childCount < 2)
         {
 
             GameObject banner = GameObject.Instantiate(gameObject.transform.GetChild(0).gameObject, gameObject.transform);

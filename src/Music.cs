@@ -52,10 +52,12 @@ public class Music : MonoBehaviour {
         if (check)
         {
             playRandomMusic();
+            PersistentMusicPlayer.Resume();
         }
         else
         {
             this.GetComponent<AudioSource>().Stop();
+            PersistentMusicPlayer.Pause();
         }
     }
     /// <summary>

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Switches persisted as ints, 1 for on and 0 for off.
+/// Switches persisted as SoundButton saves them, "isOn" or "isOff".
 /// </summary>
 public static class MyAudioSettings
 {
@@ -16,7 +16,7 @@ public static class MyAudioSettings
         set {
             isMusicOn = value;
             // Setting does not call Load, and a later first get reloads what was just written.
-            PlayerPrefs.SetInt("music", (isMusicOn ? 1 : 0));
+            PlayerPrefs.SetString("music", (isMusicOn ? "isOn" : "isOff"));
         }
     }
 	public static bool IsSoundOn { 
@@ -26,7 +26,7 @@ public static class MyAudioSettings
         }
         set {
             isSoundOn = value;
-            PlayerPrefs.SetInt("sound", (isSoundOn ? 1 : 0));
+            PlayerPrefs.SetString("sound", (isSoundOn ? "isOn" : "isOff"));
         }
     }
 
@@ -39,8 +39,8 @@ public static class MyAudioSettings
         {
             return;
         }
-		isMusicOn = PlayerPrefs.GetInt("music", 1) == 0 ? false : true;
-		isSoundOn = PlayerPrefs.GetInt("sound", 1) == 0 ? false : true;
+		isMusicOn = PlayerPrefs.GetString("music") == "isOff" ? false : true;
+		isSoundOn = PlayerPrefs.GetString("sound") == "isOff" ? false : true;
 		areSettingsLoaded = true;
 	}
 }

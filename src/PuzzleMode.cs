@@ -242,12 +242,8 @@ public class PuzzleMode : Game {
 		int numberRandomItem = gameLevel + 2;
 		foreach (EquippableItem item in itemsEquippedTempDoll) {
 			EquippableItem temp = doll.EquipItem (item);
-			// Background items are equipped but never scattered. The continue also skips the count
-			// check below for them.
-			if (temp.name.StartsWith ("bg_")) {
-				continue;
-			}
-			if (CanUnequipItemWithoutReplacement (item)) {
+			// Background items are equipped but never scattered; they still count toward the target.
+			if (!temp.name.StartsWith ("bg_") && CanUnequipItemWithoutReplacement (item)) {
 				// Random items take scatter positions from the start of listRandomPosition, while
 				// EquipDefaultItems takes them from the end. The two sets meet in the middle, so
 				// the list must hold enough entries for both together.

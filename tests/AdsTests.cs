@@ -67,7 +67,7 @@ public class AdsTests : GameTest
         NoExceptions();
     }
 
-    // Job 9 and 12 rules: a missing config shows the Audience Network banner and is retried every 30 s,
+    // Job 9 and 12 rules: a missing config shows one Audience Network banner and is retried every 30 s,
     // 15 more times; ConfigLoader then keeps the built-in links and no update is forced.
     [Fact]
     public void MissingConfigIsRetriedAndLinksFallBack()
@@ -82,6 +82,7 @@ public class AdsTests : GameTest
         Run("wait 510");
         Assert.Equal(16, CountPrinted(ConfigUrl));
         Assert.False(Printed("banner shown"));
+        Assert.Single(Find("Ads").transform.Cast<Transform>(), t => t.name == "FBBanner(Clone)");
 
         OpenMode("BtnPuzzle");
         Run("click Canvas/TopButtons/BtnMoreGames");

@@ -32,7 +32,8 @@ public class MenuTests : GameTest
         NoExceptions();
     }
 
-    // Job 2: toggles saved, music stops, no effects with sound off, one music player across scenes.
+    // Job 2: toggles saved, music stops, no effects with sound off, one music player across scenes, and
+    // the Gallery's music follows the switch.
     [Fact]
     public void TogglesSilenceMusicAndEffectsAcrossScenes()
     {
@@ -56,6 +57,14 @@ public class MenuTests : GameTest
         Run("click Canvas/TopButtons/BtnHome", "wait 1");
         Assert.Single(Object.FindObjectsOfType<Music>());
         Assert.False(Find("Canvas/music").GetComponent<Toggle>().isOn);
+
+        Run("scene Gallery", "wait 1", "scene Menu", "wait 1");
+        AudioSource gallery = Object.FindObjectOfType<PersistentMusicPlayer>().GetComponent<AudioSource>();
+        Assert.False(gallery.isPlaying);
+        Run("click Canvas/music");
+        Assert.True(gallery.isPlaying);
+        Run("click Canvas/music");
+        Assert.False(gallery.isPlaying);
         NoExceptions();
     }
 

@@ -51,14 +51,17 @@ public class PlayTests : GameTest
 
     static bool Locked(int item) { return Find(Items + item + "/Lock").activeSelf; }
 
-    // Job 3: Baby snaps pieces within 0.2 while dragging; all placed, Next pulses and wins; Continue
-    // starts level 2 with one piece more.
+    // Job 3: level 1 shows 3 pieces, the background among them (seed 5); Baby snaps pieces within 0.2
+    // while dragging; all placed, Next pulses and wins; Continue starts level 2 with one piece more.
     [Fact]
     public void PuzzleBabyPiecesSnapAndContinueToTheNextLevel()
     {
+        UnityEngine.Random.InitState(5);
         Open("BtnPuzzle", "BtnBaby");
         EquippableItem[] pieces = Pieces(Dolls()[0]);
         Assert.Equal(3, pieces.Length);
+        pieces = pieces.Where(p => !p.name.StartsWith("bg_")).ToArray();
+        Assert.Equal(2, pieces.Length);
         Assert.All(pieces, p => Assert.True(Vector3.Distance(p.transform.position, p.correctPosition) > 1));
 
         DragTo(pieces[0], pieces[0].correctPosition + new Vector3(0.25f, 0));
@@ -277,18 +280,18 @@ public class PlayTests : GameTest
     {
         Open("BtnCompare", "BtnBaby");
         Run(Next, "wait 1");
+        Tap(2, 2);
+        Assert.Equal("Could not start reward videos, please check your internet connection!",
+            TextAt("Canvas/PopupNotify/Text"));
+        Assert.True(Locked(2));
+        Assert.False(PlayerPrefs.HasKey("Unlocked_2__2"));
+
         AppmediationAdManager.GetInstance().InitAMInterstitial();
         Tap(0, 2);
         Tap(1, 2);
         Assert.Equal(2, CountPrinted("AppMediation"));
         Assert.Equal("hair_3 top_3", Worn(Dolls()[0]));
         Assert.True(PlayerPrefs.HasKey("Unlocked_1__2"));
-
-        Tap(2, 2);
-        Assert.Equal("Could not start reward videos, please check your internet connection!",
-            TextAt("Canvas/PopupNotify/Text"));
-        Assert.True(Locked(2));
-        Assert.False(PlayerPrefs.HasKey("Unlocked_2__2"));
 
         StartAppAdManager.loadAd();
         ChartboostAdManager.loadAd();
