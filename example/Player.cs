@@ -78,7 +78,12 @@ public static class Player
                     EngineHost.Wait(Number(words[1]));
                     break;
                 case "color":
-                    Find(words[1]).GetComponent<ShapePart>().targetColor = new Color(Number(words[2]), Number(words[3]), Number(words[4]));
+                    ShapePart part = Find(words[1]).GetComponent<ShapePart>();
+                    if (part == null)
+                    {
+                        throw new PlayerException(words[1] + " has no colourable part");
+                    }
+                    part.targetColor = new Color(Number(words[2]), Number(words[3]), Number(words[4]));
                     break;
                 case "show":
                     Show(words.Length > 1 ? Find(words[1]) : null);
@@ -115,7 +120,7 @@ public static class Player
     }
 
     /// <summary>
-    /// A click on a Button presses it; on a Toggle it flips it.
+    /// A click on a Button selects and presses it; on a Toggle it flips it.
     /// </summary>
     static void Click(GameObject go)
     {
@@ -126,6 +131,7 @@ public static class Player
         MousePosition(go.transform.position, go.GetComponent<RectTransform>() != null);
         if (go.GetComponent<Button>() is Button button)
         {
+            EventSystem.current?.SetSelectedGameObject(go);
             button.onClick.Invoke();
         }
         else if (go.GetComponent<Toggle>() is Toggle toggle)
@@ -189,7 +195,8 @@ public static class Player
     }
 
     /// <summary>
-    /// Prints the active objects (of one subtree or of the whole scene) with texts and positions.
+    /// Prints the active objects (of one subtree or of the whole scene) with texts, positions (anchored
+    /// ones in the UI), animators, outline colours and scroll positions.
     /// </summary>
     static void Show(GameObject root)
     {
@@ -210,10 +217,26 @@ public static class Player
         {
             line += " \"" + text.text.Replace("\n", "\\n") + "\"";
         }
-        if (!(t is RectTransform))
+        if (!(t is RectTransform rect))
         {
             Vector3 screen = Camera.main != null ? WorldToScreen(t.position) : Vector3.zero;
             line += string.Format(CultureInfo.InvariantCulture, " at ({0:0.##}, {1:0.##}) screen ({2:0}, {3:0})", t.position.x, t.position.y, screen.x, screen.y);
+        }
+        else
+        {
+            line += string.Format(CultureInfo.InvariantCulture, " anchored ({0:0.#}, {1:0.#})", rect.anchoredPosition.x, rect.anchoredPosition.y);
+        }
+        if (t.GetComponent<Animator>() is Animator animator)
+        {
+            line += animator.enabled ? " animator on" : " animator off";
+        }
+        if (t.GetComponent<Renderer>()?.sharedMaterial?.GetColor("_OutlineColor") is Color outline && outline != Color.clear)
+        {
+            line += " outline " + outline;
+        }
+        if (t.GetComponent<ScrollRect>() is ScrollRect scroll)
+        {
+            line += string.Format(CultureInfo.InvariantCulture, " scroll ({0:0.##}, {1:0.##})", scroll.horizontalNormalizedPosition, scroll.verticalNormalizedPosition);
         }
         Console.WriteLine(line);
         foreach (Transform child in t)

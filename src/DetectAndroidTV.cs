@@ -12,7 +12,13 @@ public static class DetectAndroidTV
     private const int UI_MODE_TYPE_TELEVISION = 4;
 
     /// <summary>
-    /// False off Android. On Android, asks the activity's UiModeManager for the current mode type.
+    /// The answer, once asked.
+    /// </summary>
+    private static bool? isAndroidTV;
+
+    /// <summary>
+    /// False off Android. On Android, asks the activity's UiModeManager for the current mode type,
+    /// once a run.
     /// </summary>
     public static bool IsAndroidTV()
     {
@@ -20,9 +26,13 @@ public static class DetectAndroidTV
         {
             return false;
         }
-        AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        AndroidJavaObject activity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
-        AndroidJavaObject uiModeManager = activity.Call<AndroidJavaObject>("getSystemService", "uimode");
-        return uiModeManager.Call<int>("getCurrentModeType") == UI_MODE_TYPE_TELEVISION;
+        if (isAndroidTV == null)
+        {
+            AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+            AndroidJavaObject activity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
+            AndroidJavaObject uiModeManager = activity.Call<AndroidJavaObject>("getSystemService", "uimode");
+            isAndroidTV = uiModeManager.Call<int>("getCurrentModeType") == UI_MODE_TYPE_TELEVISION;
+        }
+        return isAndroidTV.Value;
     }
 }

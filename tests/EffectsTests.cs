@@ -111,8 +111,8 @@ public class EffectsTests : GameTest
         NoExceptions();
     }
 
-    // ScrollToSelected: on Android it asks the phone for the TV mode; a phone leaves the scroll alone, a TV scrolls
-    // above the selected item.
+    // ScrollToSelected: off Android the phone is not asked and the scroll stays; on an Android TV the phone is
+    // asked once a run and the scroll follows the pressed item.
     [Fact]
     public void ScrollToSelectedOnlyScrollsOnAndroidTV()
     {
@@ -120,18 +120,14 @@ public class EffectsTests : GameTest
         Run("click Canvas/TopButtons/BtnActions/Next", "wait 1");
         ScrollRect scroll = Find("Canvas/ScrollRectItems").GetComponent<ScrollRect>();
         scroll.verticalNormalizedPosition = 1;
-        EventSystem.current.SetSelectedGameObject(Find("Canvas/ScrollRectItems/PanelItems/BtnItem1"));
-        Run("wait 0.1");
+        Run("click Canvas/ScrollRectItems/PanelItems/BtnItem1", "wait 0.1");
         Assert.False(Printed("getCurrentModeType"));
-
-        EngineHost.Platform = RuntimePlatform.Android;
-        Run("wait 0.1");
-        Assert.True(Printed("[java] com.unity3d.player.UnityPlayer.currentActivity.getSystemService(uimode)"));
-        Assert.True(Printed("[java] com.unity3d.player.UnityPlayer.currentActivity.getSystemService.getCurrentModeType()"));
         Assert.Equal(1, scroll.verticalNormalizedPosition);
 
+        EngineHost.Platform = RuntimePlatform.Android;
         AndroidJavaObject.Answers["getCurrentModeType"] = 4;
         Run("wait 0.1");
+        Assert.Equal(1, CountPrinted("[java] com.unity3d.player.UnityPlayer.currentActivity.getSystemService.getCurrentModeType()"));
         Assert.Equal(1f - (0.5f + 110f + 1f / scroll.content.childCount) / 1000f, scroll.verticalNormalizedPosition, 4);
         NoExceptions();
     }

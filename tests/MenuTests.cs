@@ -23,9 +23,12 @@ public class MenuTests : GameTest
         Assert.Equal("Go Puzzle", TextAt(Go + "Heading"));
         Assert.Equal("Do you want to go to \nPuzzle?", TextAt(Go + "Title"));
 
-        Find(Go + "BtnYes").GetComponent<Button>().onClick.Invoke();
-        Assert.True(Find("Canvas/LoadingScreen(Clone)").activeSelf);
-        Run("wait 1", "click Canvas/PanelDollSelection/ButtonDoll1", "wait 2");
+        Run("click " + Go + "BtnYes");
+        Assert.Equal("Loading...", TextAt("Canvas/LoadingScreen(Clone)/Text"));
+        Assert.Equal("Menu", EngineHost.ActiveScene);
+        Run("wait 0.02");
+        Assert.Equal("Puzzle", EngineHost.ActiveScene);
+        Run("click Canvas/PanelDollSelection/ButtonDoll1", "wait 2");
         Assert.Equal("Puzzle", EngineHost.ActiveScene);
         Assert.Equal(1, PopupSelectMode.currentMode);
         Assert.Equal("Normal", TextAt("Canvas/TextMode"));

@@ -755,6 +755,7 @@ namespace UnityEngine
         internal static int frame;
         static string pendingScene;
         static AsyncOperation pendingOperation;
+        static int loadAfterFrame;
 
         /// <summary>Everything printed so far, one line each ("[category] message").</summary>
         public static readonly List<string> Output = new List<string>();
@@ -852,10 +853,12 @@ namespace UnityEngine
             LoadPending();
         }
 
-        internal static AsyncOperation RequestScene(string name)
+        /// <summary>A scene load at the end of this frame, or of the next one for an async load.</summary>
+        internal static AsyncOperation RequestScene(string name, bool async)
         {
             pendingScene = name;
             pendingOperation = new AsyncOperation();
+            loadAfterFrame = async ? frame : frame - 1;
             return pendingOperation;
         }
 
@@ -923,7 +926,7 @@ namespace UnityEngine
                     destroyQueue.Remove(entry);
                     Object.DestroyImmediate(entry.obj);
                 }
-                if (pendingScene != null)
+                if (pendingScene != null && frame > loadAfterFrame)
                 {
                     LoadPending();
                 }
@@ -1203,8 +1206,8 @@ namespace UnityEngine.SceneManagement
     /// </summary>
     public static class SceneManager
     {
-        public static void LoadScene(string sceneName) { EngineHost.RequestScene(sceneName); }
-        public static AsyncOperation LoadSceneAsync(string sceneName) { return EngineHost.RequestScene(sceneName); }
+        public static void LoadScene(string sceneName) { EngineHost.RequestScene(sceneName, false); }
+        public static AsyncOperation LoadSceneAsync(string sceneName) { return EngineHost.RequestScene(sceneName, true); }
         public static Scene GetActiveScene() { return new Scene { name = EngineHost.ActiveScene }; }
     }
 }
