@@ -131,7 +131,7 @@ public static class Player
         MousePosition(go.transform.position, go.GetComponent<RectTransform>() != null);
         if (go.GetComponent<Button>() is Button button)
         {
-            EventSystem.current?.SetSelectedGameObject(go);
+            button.Select();
             button.onClick.Invoke();
         }
         else if (go.GetComponent<Toggle>() is Toggle toggle)

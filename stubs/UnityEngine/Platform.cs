@@ -56,9 +56,6 @@ namespace UnityEngine
             }
         }
 
-        public static int GetInt(string key, int defaultValue = 0) =>
-            Prefs.TryGetValue(key, out object v) && v is long l ? (int)l : defaultValue;
-
         public static string GetString(string key, string defaultValue = "") =>
             Prefs.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
 
