@@ -56,10 +56,13 @@ public class AdSmartManager : MonoBehaviour
         }
         // Rotation starts from case 2, so the first banner tried is RevMob.
         adIndex = 2;
-        AndroidJavaObject adSettings = new AndroidJavaObject("com.facebook.ads.AdSettings");
         // Android only. This marks Audience Network requests as child-directed before any ad
         // loads.
-        adSettings.CallStatic("setIsChildDirected", true);
+        if (Application.platform == RuntimePlatform.Android)
+        {
+            AndroidJavaObject adSettings = new AndroidJavaObject("com.facebook.ads.AdSettings");
+            adSettings.CallStatic("setIsChildDirected", true);
+        }
         StartCoroutine(LoadAsyncConfig());
     }
     IEnumerator LoadAsyncConfig()

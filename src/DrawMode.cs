@@ -262,10 +262,8 @@ public class DrawMode : Game
 
                         if (isRotation180)
                         {
-                            // Euler angles here take the item's x and z position as rotation
-                            // angles; only the -180 on y mirrors the outline to match a turned
-                            // doll.
-                            childItem.transform.rotation = Quaternion.Euler(new Vector3(itemEquip.transform.position.x, -180f, itemEquip.transform.position.z));
+                            // The -180 on y mirrors the outline to match a turned doll.
+                            childItem.transform.rotation = Quaternion.Euler(new Vector3(0f, -180f, 0f));
                         }
                     }
                     else
@@ -431,7 +429,7 @@ public class DrawMode : Game
 
                 if (isRotation180)
                 {
-                    childItem.transform.rotation = Quaternion.Euler(new Vector3(itemEquip.transform.position.x, -180f, itemEquip.transform.position.z));
+                    childItem.transform.rotation = Quaternion.Euler(new Vector3(0f, -180f, 0f));
                 }
             }
             else
@@ -742,6 +740,9 @@ public class DrawMode : Game
             Destroy(doll.gameObject);
         if(tempDoll != null)
             Destroy(tempDoll.gameObject);
+        // The worn items were moved out of the doll into the shapes container, so they go too.
+        foreach (Transform child in modeHelper.drawShapes.transform.GetChild(0).GetChild(0))
+            Destroy(child.gameObject);
         gameLevel++;
         LetStartGameWithDoll(currentPrefabDoll);
     }
@@ -752,6 +753,8 @@ public class DrawMode : Game
             Destroy(doll.gameObject);
         if (tempDoll != null)
             Destroy(tempDoll.gameObject);
+        foreach (Transform child in modeHelper.drawShapes.transform.GetChild(0).GetChild(0))
+            Destroy(child.gameObject);
         LetStartGameWithDoll(currentPrefabDoll);
     }
 

@@ -122,6 +122,7 @@ public class EquippableItem : CheckedMonoBehaviour,IBeginDragHandler, IDragHandl
 		mainShining.maxParticles = (int)Mathf.Clamp(spiteRenderer.bounds.size.x, 1, 5) * 4;
 		star.SetActive(true);
 		Destroy(star, duration);
+		Destroy(sharpeShining.mesh, duration);
 	}
 	#endregion
 	#region EquipToTarget

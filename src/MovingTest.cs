@@ -98,7 +98,7 @@ public class MovingTest : MonoBehaviour
             Vector3 bottomPos = rectTransform.anchoredPosition;
             Vector3 upPos = new Vector3(bottomPos.x, bottomPos.y + offset);
             // offset is in anchored-position units, so the default 40 lifts the panel by 40.
-            StartCoroutine(SmoothMove(bottomPos, upPos, 0.2f));
+            yield return StartCoroutine(SmoothMove(bottomPos, upPos, 0.2f));
             StartCoroutine(SmoothMove(upPos, bottomPos, 0.3f));
         }
         yield return null;

@@ -178,7 +178,7 @@ public class PuzzleMode : Game {
 			mesh.SetSpriteRenderer (dollObjSpRenderer, isRotation180);
 			if (isRotation180) {
 				SpriteMaskCopy.transform.rotation = Quaternion.Euler (Vector3.zero);
-				mesh.gameObject.transform.localScale = new Vector3(0, -1, 0);
+				mesh.gameObject.transform.localScale = new Vector3(1, -1, 1);
 			}
 
 			SpriteMaskCopy.layer = LayerMask.NameToLayer("MiddleCamera");
@@ -507,7 +507,7 @@ public class PuzzleMode : Game {
 			mesh.SetSpriteRenderer (dollObjSpRenderer, isRotation180);
 			if (isRotation180) {
 				SpriteMaskCopy.transform.rotation = Quaternion.Euler (Vector3.zero);
-				mesh.gameObject.transform.localScale = new Vector3(0, -1, 0);
+				mesh.gameObject.transform.localScale = new Vector3(1, -1, 1);
 			}
 
 			SpriteMaskCopy.layer = LayerMask.NameToLayer("MiddleCamera");

@@ -60,6 +60,7 @@ public class ScreenRecorder : MonoBehaviour {
             fileInfo.Directory.Create();
         }
         File.WriteAllBytes(path, tex.EncodeToPNG());
+        Destroy(tex);
     }
 
     void Update()

@@ -63,7 +63,10 @@ public class SelfAds : MonoBehaviour
 		StartCoroutine (LoadAsync ());
 
 		GetComponent<Button> ().onClick.AddListener(delegate {
-			Application.OpenURL (currentAd.GetAppLinkUrl());	
+			// Before the config has loaded there is no app to open.
+			if (currentAd != null) {
+				Application.OpenURL (currentAd.GetAppLinkUrl());
+			}
 		});
     }
     

@@ -45,9 +45,13 @@ public class SelfAdsList
 	{
 		if (MyAssetBundle == null) {
 			string url = "https://configs.adhost.example/ads/selfadsandroid.unity3d";
-			// The bundle is cached under version 232. A newer bundle is downloaded only when this
-			// number changes.
-			var www = WWW.LoadFromCacheOrDownload (url, 232);
+			// iOS has its own bundle, named like its config.
+			if (Application.platform == RuntimePlatform.IPhonePlayer) {
+				url = "https://configs.adhost.example/ads/selfadsios.unity3d";
+			}
+			// The bundle is cached under the config's version. A newer bundle is downloaded only when
+			// that number changes.
+			var www = WWW.LoadFromCacheOrDownload (url, AssetVersion);
 			yield return www;
 
 			if (!string.IsNullOrEmpty (www.error)) {

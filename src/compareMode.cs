@@ -272,7 +272,7 @@ public class CompareMode : Game
                 // The skin is a child of the rotated doll, so its own world rotation is set back
                 // to zero.
                 commonSkinInstance.transform.rotation = Quaternion.Euler(Vector3.zero);
-                skinInstance.gameObject.transform.localScale = new Vector3(0, -1, 0);
+                skinInstance.gameObject.transform.localScale = new Vector3(1, -1, 1);
             }
 
             commonSkinInstance.layer = LayerMask.NameToLayer("MiddleCamera");
@@ -821,7 +821,7 @@ public class CompareMode : Game
             if (isRotation180)
             {
                 commonSkinInstance.transform.rotation = Quaternion.Euler(Vector3.zero);
-                skinInstance.gameObject.transform.localScale = new Vector3(0, -1, 0);
+                skinInstance.gameObject.transform.localScale = new Vector3(1, -1, 1);
             }
 
             commonSkinInstance.layer = LayerMask.NameToLayer("MiddleCamera");

@@ -15,14 +15,14 @@ public class AdsTests : GameTest
     const string PromoUrl = "https://configs.adhost.example/ads/SelfAdsAndroid.json";
     const string WebListing = "https://play.google.com/store/apps/details?id=com.studio.dressup";
 
-    /// <summary>Writes the promotion list (after a BOM) and its icons bundle, a zip of one PNG per app.</summary>
-    void Promo(string features)
+    /// <summary>Writes the platform's promotion list (after a BOM) and its icons bundle, a zip of one PNG per app.</summary>
+    void Promo(string features, string platform = "Android")
     {
-        Web(PromoUrl, "\uFEFF{\"enableInterstitial\": true, \"version\": 3, \"items\": ["
+        Web(PromoUrl.Replace("Android", platform), "\uFEFF{\"enableInterstitial\": true, \"version\": 3, \"items\": ["
             + "{\"appId\": \"com.studio.pets\", \"appLinkUrl\": \"https://store.example/pets\", \"title\": \"Pet Salon\", \"description\": \"Wash puppies\"},"
             + "{\"appId\": \"com.studio.cakes\", \"appLinkUrl\": \"https://store.example/cakes\", \"title\": \"Cake Shop\", \"description\": \"Bake cakes\"}],"
             + "\"features\": [" + features + "]}");
-        using ZipArchive zip = ZipFile.Open(Path.Combine(webFolder, "configs.adhost.example/ads/selfadsandroid.unity3d"), ZipArchiveMode.Create);
+        using ZipArchive zip = ZipFile.Open(Path.Combine(webFolder, "configs.adhost.example/ads/selfads" + platform.ToLower() + ".unity3d"), ZipArchiveMode.Create);
         foreach (string app in new[] { "com.studio.pets", "com.studio.cakes", "com.studio.princess" })
         {
             using Stream entry = zip.CreateEntry(app + ".png").Open();
@@ -228,12 +228,15 @@ public class AdsTests : GameTest
         NoExceptions();
     }
 
-    // Job 11 rule: with no feature apps the gift box falls back to the items; off Android links are appLinkUrl.
+    // Job 11 rule: with no feature apps the gift box falls back to the items; on iOS the list and icons are the
+    // iOS ones and links are appLinkUrl.
     [Fact]
     public void GiftBoxFallsBackToItems()
     {
-        Promo("");
+        Promo("", "IOS");
+        System.Environment.SetEnvironmentVariable("DRESSUP_PLATFORM", "IPhonePlayer");
         Start();
+        System.Environment.SetEnvironmentVariable("DRESSUP_PLATFORM", null);
         Run("wait 1", "click SelfAds");
         Assert.Equal("https://store.example/" + Find("SelfAds/Icon").GetComponent<Image>().sprite.name.Substring(11), LastUrl());
         for (int i = 0; i < 4; i++)

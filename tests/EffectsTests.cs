@@ -64,7 +64,7 @@ public class EffectsTests : GameTest
         RectTransform panel = Find("Canvas/ScrollRectItems").GetComponent<RectTransform>();
         Assert.Equal(-500, panel.anchoredPosition.y);
         Run("click Canvas/TopButtons/BtnActions/Next");
-        float[] heights = Enumerable.Range(0, 40).Select(i =>
+        float[] heights = Enumerable.Range(0, 50).Select(i =>
         {
             Run("wait 0.02");
             return panel.anchoredPosition.y;
@@ -97,7 +97,8 @@ public class EffectsTests : GameTest
         NoExceptions();
     }
 
-    // MyMesh: a mirrored doll (the second) gets the turned mesh, and its baked bones follow that mesh.
+    // MyMesh: a mirrored doll (the second) gets the turned mesh, flipped upright and not flattened, in Puzzle
+    // and in Compare, and its baked bones follow that mesh.
     [Fact]
     public void MirroredDollUsesTheTurnedSkin()
     {
@@ -108,6 +109,9 @@ public class EffectsTests : GameTest
         Assert.Same(skin, mesh.GetComponent<MeshFilter>().mesh);
         Assert.Same(Find("doll_2(Clone)").GetComponent<SpriteRenderer>().sprite.texture, mesh.GetComponent<SkinnedMeshRenderer>().material.mainTexture);
         Assert.Equal(skin.vertices, mesh.transform.Cast<Transform>().Select(b => b.localPosition).ToArray());
+        Assert.Equal(new Vector3(1, -1, 1), mesh.transform.localScale);
+        Run("scene Compare", "wait 1", "click Canvas/PanelDollSelection/ButtonDoll2", "wait 2");
+        Assert.Equal(new Vector3(1, -1, 1), Find("doll_2(Clone)/Global_CTRL(Clone)/Mesh").transform.localScale);
         NoExceptions();
     }
 

@@ -190,6 +190,7 @@ public class MenuTests : GameTest
             Run("key Escape");
             Assert.True(Find("Canvas/PopupExit").activeSelf, scene);
         }
+        EngineHost.Platform = RuntimePlatform.Android;
         Run("click Canvas/PopupExit/ButtonExit");
         Assert.True(Printed("[java] com.unity3d.player.UnityPlayer.currentActivity.startActivity(android.content.Intent)"));
         NoExceptions();

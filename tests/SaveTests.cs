@@ -85,6 +85,13 @@ public class SaveTests : GameTest
         Assert.Equal(Color.blue, ColorOf(parts[0]));
         Assert.Equal(Color.white, ColorOf(parts[1]));
         Assert.NotNull(Find("DrawCanvas/Drawing").GetComponent<SpriteRenderer>().sprite);
+
+        // A refresh takes the old doll's parts away with it.
+        Transform[] old = Find("ShapesCanvas/Shapes/Shape").transform.Cast<Transform>().ToArray();
+        UnityEngine.Object.FindObjectOfType<DrawMode>().BtnRefeshGame();
+        Run("wait 0.1");
+        Assert.All(old, part => Assert.True(part == null));
+        Assert.NotNull(Find(Shape + "doll_1(Clone)"));
         NoExceptions();
     }
 

@@ -229,7 +229,7 @@ namespace UnityEngine
 
     /// <summary>
     /// A stand-in for an object on the phone's Java side: every method call is printed, and
-    /// returned objects are new recording objects.
+    /// returned objects are new recording objects. As in Unity, there is no Java side off Android.
     /// </summary>
     public class AndroidJavaObject
     {
@@ -243,6 +243,10 @@ namespace UnityEngine
 
         public AndroidJavaObject(string className, params object[] args)
         {
+            if (Application.platform != RuntimePlatform.Android)
+            {
+                throw new Exception("JNI: no Java side off Android for " + className);
+            }
             this.className = className;
         }
 
