@@ -246,7 +246,7 @@ public class CompareMode : Game
         GameObject shadow = Resources.Load<GameObject>("Dolls/DollShadow");
         if (shadow)
         {
-            GameObject instanceShadow = (GameObject)Instantiate(shadow);
+            GameObject instanceShadow = Instantiate(shadow);
             instanceShadow.transform.parent = gameObjDoll.transform;
             instanceShadow.layer = LayerMask.NameToLayer("MiddleCamera");
         }
@@ -355,7 +355,7 @@ public class CompareMode : Game
 
         // The order is shuffled because EquipForTempDoll stops after gameLevel + 2 items. Which
         // groups are left out changes each round.
-        myItemDefault = myItemDefault.Shuffle<string, EquippableItem>();
+        myItemDefault = myItemDefault.Shuffle();
 
         // Values are copied into an array of exactly the number of groups that had items. Groups
         // with null or empty item lists give nothing.
@@ -637,7 +637,7 @@ public class CompareMode : Game
         for (int i = 2; i < itemGroups.Length; i++)
         {
             Vector3 pos = btnItemGroup0.transform.localPosition + offsetPosition * i;
-            GameObject btnItemGroup = Instantiate(btnItemGroup0, panelItemGroups.transform) as GameObject;
+            GameObject btnItemGroup = Instantiate(btnItemGroup0, panelItemGroups.transform);
             btnItemGroup.name = "BtnItemGroup" + i;
             btnItemGroup.transform.localPosition = pos;
             btnItemGroups[i] = btnItemGroup;
@@ -799,7 +799,7 @@ public class CompareMode : Game
         GameObject shadow = Resources.Load<GameObject>("Dolls/DollShadow");
         if (shadow)
         {
-            GameObject instanceShadow = (GameObject)Instantiate(shadow);
+            GameObject instanceShadow = Instantiate(shadow);
             instanceShadow.transform.parent = gameObjDoll.transform;
             instanceShadow.layer = LayerMask.NameToLayer("MiddleCamera");
         }
@@ -1177,7 +1177,7 @@ public class CompareMode : Game
                 btnItems[i].SetActive(true);
                 // The unlock key is "Unlocked_<group>__<index>". It must match the key passed to
                 // RewardVideoAds.Show in OnItemBtnPressed.
-                bool isLock = (i >= amountLockedItem && !RewardVideoAds.checkUnlockedItem("Unlocked_" + selectedItemGroupIndex + "__" + i)) ? true : false;
+                bool isLock = i >= amountLockedItem && !RewardVideoAds.checkUnlockedItem("Unlocked_" + selectedItemGroupIndex + "__" + i);
                 UpdateItemBtnImage(i, isLock);
                 
             }
@@ -1206,7 +1206,7 @@ public class CompareMode : Game
         // Same layout rule as the group buttons: button i sits at button 0 + (button 1 - button 0)
         // * i.
         Vector3 pos = btnItem0.transform.localPosition + offsetPosition * itemIndex;
-        GameObject btnItem = Instantiate(btnItem0, panelItems.transform) as GameObject;
+        GameObject btnItem = Instantiate(btnItem0, panelItems.transform);
         btnItem.name = "BtnItem" + itemIndex;
         btnItem.transform.localPosition = pos;
         btnItems.Add(btnItem);

@@ -241,7 +241,7 @@ public class DrawMode : Game
                         // changes, so the outline child keeps the original components; its
                         // collider is removed so taps hit only the colourable part.
                         EquippableItem childItem =
-                            UnityEngine.Object.Instantiate<GameObject>(itemEquip.gameObject).GetComponent<EquippableItem>();
+                            UnityEngine.Object.Instantiate(itemEquip.gameObject).GetComponent<EquippableItem>();
                         itemEquip.transform.SetParent(shapes);
                         itemEquip.gameObject.AddComponent<ShapePart>();
                         srItemEquip.material = Resources.Load<Material>("Mat/Normal");
@@ -415,7 +415,7 @@ public class DrawMode : Game
             {
                 itemEquip.gameObject.layer = LayerMask.NameToLayer("MiddleCamera");
                 EquippableItem childItem =
-                    UnityEngine.Object.Instantiate<GameObject>(itemEquip.gameObject).GetComponent<EquippableItem>();
+                    UnityEngine.Object.Instantiate(itemEquip.gameObject).GetComponent<EquippableItem>();
                 itemEquip.transform.SetParent(shapes);
                 itemEquip.gameObject.AddComponent<ShapePart>();
                 srItemEquip.material = Resources.Load<Material>("Mat/Normal");
@@ -452,8 +452,7 @@ public class DrawMode : Game
     public void Shining(GameObject equipItem, float duration = 2f)
     {
         GameObject passingStar =
-            UnityEngine.Object.Instantiate(starParticle, equipItem.transform.position, equipItem.transform.rotation) as
-                GameObject;
+            UnityEngine.Object.Instantiate(starParticle, equipItem.transform.position, equipItem.transform.rotation);
         ParticleSystem particles = passingStar.GetComponent<ParticleSystem>();
         var main = particles.main;
         var shape = particles.shape;

@@ -29,7 +29,7 @@ public class FBCanvas : MonoBehaviour
     /// </summary>
     public static void Show()
     {
-        (instance.popAds).gameObject.SetActive(true);
+        instance.popAds.gameObject.SetActive(true);
         instance.popAds.LoadAd();
     }
 
@@ -39,7 +39,7 @@ public class FBCanvas : MonoBehaviour
     /// </summary>
     public static void Hide()
     {
-        (instance.popAds).gameObject.SetActive(false);
+        instance.popAds.gameObject.SetActive(false);
     }
 
     void Start()

@@ -96,7 +96,7 @@ public class Gallery : MonoBehaviour
                 continue;
             }
 
-            SaveItem saveItem = (SaveItem)Instantiate(listItemPrefab, listContainer);
+            SaveItem saveItem = Instantiate(listItemPrefab, listContainer);
             saveItem.file = file;
         }
     }

@@ -160,7 +160,7 @@ public class PuzzleMode : Game {
 		//Instantiate ShadowObject
         GameObject dollShadow = Resources.Load<GameObject>("Dolls/DollShadow");
         if(dollShadow!= null){
-            GameObject dollShadowCopy = Instantiate(dollShadow) as GameObject;
+            GameObject dollShadowCopy = Instantiate(dollShadow);
             dollShadowCopy.transform.parent = dollObj.transform;
             dollShadowCopy.layer = LayerMask.NameToLayer("MiddleCamera");
         }
@@ -173,7 +173,7 @@ public class PuzzleMode : Game {
 		GameObject SpriteMask = Resources.Load<GameObject>("Prefab/Global_CTRL");
 		if(SpriteMask!=null){
 			SpriteRenderer dollObjSpRenderer = dollObj.GetComponent<SpriteRenderer>();
-			GameObject SpriteMaskCopy = Instantiate(SpriteMask, dollObj.transform, false) as GameObject;
+			GameObject SpriteMaskCopy = Instantiate(SpriteMask, dollObj.transform, false);
 			MyMesh mesh = SpriteMaskCopy.GetComponentInChildren<MyMesh>();
 			mesh.SetSpriteRenderer (dollObjSpRenderer, isRotation180);
 			if (isRotation180) {
@@ -226,7 +226,7 @@ public class PuzzleMode : Game {
 			int ran = UnityEngine.Random.Range (0, itemGroup.items.Length);
 			// Keyed by group name, so each group adds one item. Two groups with the same name keep
 			// only the later pick.
-			listItem ["" + itemGroup.name] = itemGroup.items [ran];
+			listItem [itemGroup.name] = itemGroup.items [ran];
 		}
 
 		listItem = listItem.Shuffle ();
@@ -261,7 +261,7 @@ public class PuzzleMode : Game {
 	}
 
 	public void Shining(GameObject equipItem, float duration = 2f) {
-		GameObject partcleObj = Instantiate(starParticle, equipItem.transform.position, equipItem.transform.rotation) as GameObject;
+		GameObject partcleObj = Instantiate(starParticle, equipItem.transform.position, equipItem.transform.rotation);
 		ParticleSystem particle = partcleObj.GetComponent<ParticleSystem>();
 		ParticleSystem.MainModule main = particle.main;
 		ParticleSystem.ShapeModule shape = particle.shape;
@@ -320,7 +320,7 @@ public class PuzzleMode : Game {
 				}
 				// The animated copy is a child of the button. Instantiate appends "(Clone)" to its
 				// name and "_copy" is added here, giving the name StartGameWithDoll looks up.
-				GameObject buttonDollAnim = Instantiate (button.gameObject, button.transform, false) as GameObject;
+				GameObject buttonDollAnim = Instantiate (button.gameObject, button.transform, false);
 				buttonDollAnim.transform.position = button.transform.position;
 				buttonDollAnim.name = buttonDollAnim.name + "_copy";
 				// The original button is hidden with zero alpha but stays clickable; only the copy
@@ -448,7 +448,7 @@ public class PuzzleMode : Game {
 				isRotation180 = false;
 			}
 
-			GameObject goClone = Instantiate (goCurrent.gameObject, canvas.transform) as GameObject;
+			GameObject goClone = Instantiate (goCurrent.gameObject, canvas.transform);
 			goClone.transform.position = goCurrent.gameObject.transform.position;
 			Destroy (goClone.GetComponent <Button> ());
 			Quaternion rotation = goClone.transform.rotation;
@@ -486,7 +486,7 @@ public class PuzzleMode : Game {
 		//Instantiate ShadowObject
 		GameObject dollShadow = Resources.Load<GameObject>("Dolls/DollShadow");
 		if(dollShadow!= null){
-			GameObject dollShadowCopy = Instantiate(dollShadow) as GameObject;
+			GameObject dollShadowCopy = Instantiate(dollShadow);
 			dollShadowCopy.transform.parent = dollObj.transform;
 			dollShadowCopy.layer = LayerMask.NameToLayer("MiddleCamera");
 		}
@@ -502,7 +502,7 @@ public class PuzzleMode : Game {
 		GameObject SpriteMask = Resources.Load<GameObject>("Prefab/Global_CTRL");
 		if(SpriteMask!=null){
 			SpriteRenderer dollObjSpRenderer = dollObj.GetComponent<SpriteRenderer>();
-			GameObject SpriteMaskCopy = Instantiate(SpriteMask, dollObj.transform, false) as GameObject;
+			GameObject SpriteMaskCopy = Instantiate(SpriteMask, dollObj.transform, false);
 			MyMesh mesh = SpriteMaskCopy.GetComponentInChildren<MyMesh>();
 			mesh.SetSpriteRenderer (dollObjSpRenderer, isRotation180);
 			if (isRotation180) {
@@ -572,7 +572,7 @@ public class PuzzleMode : Game {
 		currentCorrectPosition++;
 		if (doll.IsCorrectAllPuzzleGame()) {
 			Animator anim = topButtons.transform.Find("BtnActions").transform
-				.Find("Next").GetComponent<Animator>() as Animator;
+				.Find("Next").GetComponent<Animator>();
 			anim.enabled = true;
 		}
 	}
@@ -601,7 +601,7 @@ public class PuzzleMode : Game {
 		modeHelper.textLevel.text = "" + gameLevel;
 
 		Animator animNext = topButtons.transform.Find("BtnActions").transform
-			.Find("Next").GetComponent<Animator>() as Animator;
+			.Find("Next").GetComponent<Animator>();
 		// The Next button animation stays off until AddNewCorrectPosition finds every item in
 		// place.
 		animNext.enabled = false;

@@ -32,7 +32,7 @@ public class ScrollToSelected : MonoBehaviour
 		// Example: anchorMin.y 0, anchoredPosition.y -500, third of four children: (500 + 2/4) /
 		// 1000 = 0.5005, so the position is 0.4995.
 		float y = scrollview.anchorMin.y - selectedObj_RT.anchoredPosition.y;
-		y += (float)selectedObj_RT.transform.GetSiblingIndex()/(float)scroll.content.transform.childCount;
+		y += (float)selectedObj_RT.transform.GetSiblingIndex()/scroll.content.transform.childCount;
 		y = y/1000;
 		y = Mathf.Clamp01(1f-y);
 		

@@ -36,12 +36,12 @@ public class SpriteFullSize : MonoBehaviour {
         var worldScreenWidth = worldScreenHeight / Screen.height * Screen.width;
         if (fitToScreenWidth != 0)
         {
-            Vector2 tempScale = new Vector2((float)worldScreenWidth / width / fitToScreenWidth, sr.gameObject.transform.localScale.y);
+            Vector2 tempScale = new Vector2(worldScreenWidth / width / fitToScreenWidth, sr.gameObject.transform.localScale.y);
             sr.gameObject.transform.localScale = tempScale;
         }
         if (fitToScreenHeight != 0)
         {
-            Vector2 tempScale = new Vector2(sr.gameObject.transform.localScale.x, (float)(worldScreenHeight / height / fitToScreenHeight));
+            Vector2 tempScale = new Vector2(sr.gameObject.transform.localScale.x, worldScreenHeight / height / fitToScreenHeight);
             sr.gameObject.transform.localScale = tempScale;
         }
         
