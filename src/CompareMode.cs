@@ -428,9 +428,7 @@ public class CompareMode : Game
         ParticleSystem.ShapeModule shape = particleSystem.shape;
         SpriteRenderer srr = equipItem.GetComponent<SpriteRenderer>();
 
-        Mesh mesh = SpriteToMesh(srr.sprite);
-
-        shape.mesh = mesh;
+        shape.mesh = SpriteToMesh(srr.sprite);
 
         // Width is clamped to 1..5 and truncated, then multiplied by 4, giving 4..20 particles.
         // Example: width 2.7 gives 2 * 4 = 8.
@@ -845,10 +843,7 @@ public class CompareMode : Game
         // Doll.EquipDefaultDollSpecificItems.
         EquipDefaultItems();
 
-        if (!DetectAndroidTV.IsAndroidTV())
-        {
-        }
-        else
+        if (DetectAndroidTV.IsAndroidTV())
         {
             // On Android TV the first group button gets focus so the remote can move through the
             // UI.
@@ -1371,8 +1366,7 @@ public class CompareMode : Game
             {
                 prefab.startTarget();
 
-                Vector3 target = Game.GetCurrentPlatformClickPosition(Camera.main);
-                prefab.target = target;
+                prefab.target = Game.GetCurrentPlatformClickPosition(Camera.main);
                 prefab.startTarget();
 
                 Animator anim = prefab.GetComponent<Animator>();

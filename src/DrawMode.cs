@@ -457,8 +457,7 @@ public class DrawMode : Game
         var main = particles.main;
         var shape = particles.shape;
         SpriteRenderer sr = equipItem.GetComponent<SpriteRenderer>();
-        Mesh mesh = SpriteToMesh(sr.sprite);
-        shape.mesh = mesh;
+        shape.mesh = SpriteToMesh(sr.sprite);
         // Particle count grows with sprite width clamped to 1–5 world units: a sprite 3.7 units
         // wide gives (int)3.7 * 4 = 12 particles.
         main.maxParticles = ((int) Mathf.Clamp(sr.bounds.size.x, 1, 5)) * 4;

@@ -74,7 +74,7 @@ public class FBAdviewObject: MonoBehaviour
         if (isLoaded == true && gameObject.transform.childCount < 2)
         {
 
-            GameObject banner = GameObject.Instantiate(gameObject.transform.GetChild(0).gameObject, gameObject.transform);
+            GameObject.Instantiate(gameObject.transform.GetChild(0).gameObject, gameObject.transform);
         }
     }
     public static void Hide(GameObject gameObject)

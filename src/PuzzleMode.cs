@@ -267,8 +267,7 @@ public class PuzzleMode : Game {
 		ParticleSystem.ShapeModule shape = particle.shape;
 
 		SpriteRenderer sRenderer = equipItem.GetComponent<SpriteRenderer>();
-		Mesh m = SpriteToMesh(sRenderer.sprite);
-		shape.mesh = m;
+		shape.mesh = SpriteToMesh(sRenderer.sprite);
 		// The cast applies after the clamp, so the width is truncated to 1..5 and maxParticles is
 		// 4..20. A sprite 2.7 units wide gives 2 * 4 = 8.
 		main.maxParticles = (int) Mathf.Clamp(sRenderer.bounds.size.x, 1, 5) * 4;

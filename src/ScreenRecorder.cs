@@ -73,8 +73,6 @@ public class ScreenRecorder : MonoBehaviour {
             captureScreenshot = false;
             Texture2D tex = toTexture2D(cam.targetTexture);
 
-            string time = System.DateTime.Now.ToString("yyyyMMddHHmmss");
-            string pictureName = time + ".png";
             string folderPath = Application.persistentDataPath + "/" + "Screenshots/";
             string path = folderPath + "photo" + ".png";
             if (!File.Exists(folderPath))
