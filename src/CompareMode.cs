@@ -340,15 +340,15 @@ public class CompareMode : Game
         // Keyed by group name, so each group gives at most one item to the model doll.
         Dictionary<string, EquippableItem> myItemDefault = new Dictionary<string, EquippableItem>();
         // Walkthrough itemGroups;
-        foreach (EquippableItemGroup p in itemGroups)
+        foreach (EquippableItemGroup itemGroup in itemGroups)
         {
             // Get randow random groups
-            if (p.items != null)
+            if (itemGroup.items != null)
             {
-                if (p.items.Length > 0)
+                if (itemGroup.items.Length > 0)
                 {
-                    int number = UnityEngine.Random.Range(0, p.items.Length);
-                    myItemDefault[p.name] = p.items[number];
+                    int number = UnityEngine.Random.Range(0, itemGroup.items.Length);
+                    myItemDefault[itemGroup.name] = itemGroup.items[number];
                 }
             }
         }
@@ -368,14 +368,14 @@ public class CompareMode : Game
 
         foreach (EquippableItem item in itemsEquippedByDefault)
         {
-            EquippableItem prefab = tempDoll.EquipItem(item);
-            prefab.GetComponent<Renderer>().sortingOrder = prefab.GetComponent<Renderer>().sortingOrder + 30;
+            EquippableItem equippedItem = tempDoll.EquipItem(item);
+            equippedItem.GetComponent<Renderer>().sortingOrder = equippedItem.GetComponent<Renderer>().sortingOrder + 30;
         }
 
         foreach (EquippableItem defaultDollSpecificItem in tempDoll.defaultDollSpecificItems)
         {
-            EquippableItem prefab = tempDoll.EquipItem(defaultDollSpecificItem);
-            prefab.GetComponent<Renderer>().sortingOrder = prefab.GetComponent<Renderer>().sortingOrder + 30;
+            EquippableItem equippedItem = tempDoll.EquipItem(defaultDollSpecificItem);
+            equippedItem.GetComponent<Renderer>().sortingOrder = equippedItem.GetComponent<Renderer>().sortingOrder + 30;
         }
 
     }
@@ -400,8 +400,8 @@ public class CompareMode : Game
         int lengthSpec = this.gameLevel + 2;
         foreach (EquippableItem item in itemsEquippedTempDoll)
         {
-            EquippableItem prefab = tempDoll.EquipItem(item);
-            prefab.GetComponent<Renderer>().sortingOrder = prefab.GetComponent<Renderer>().sortingOrder + 30;
+            EquippableItem equippedItem = tempDoll.EquipItem(item);
+            equippedItem.GetComponent<Renderer>().sortingOrder = equippedItem.GetComponent<Renderer>().sortingOrder + 30;
             index++;
             // index counts items already equipped, so at most lengthSpec items are added.
             if (index >= lengthSpec)
@@ -426,13 +426,13 @@ public class CompareMode : Game
         ParticleSystem particleSystem = go.GetComponent<ParticleSystem>();
         ParticleSystem.MainModule main = particleSystem.main;
         ParticleSystem.ShapeModule shape = particleSystem.shape;
-        SpriteRenderer srr = equipItem.GetComponent<SpriteRenderer>();
+        SpriteRenderer sr = equipItem.GetComponent<SpriteRenderer>();
 
-        shape.mesh = SpriteToMesh(srr.sprite);
+        shape.mesh = SpriteToMesh(sr.sprite);
 
         // Width is clamped to 1..5 and truncated, then multiplied by 4, giving 4..20 particles.
         // Example: width 2.7 gives 2 * 4 = 8.
-        main.maxParticles = (int)(Mathf.Clamp(srr.bounds.size.x, 1, 5)) * 4;
+        main.maxParticles = (int)(Mathf.Clamp(sr.bounds.size.x, 1, 5)) * 4;
         Destroy(go, duration);
     }
 
@@ -670,10 +670,10 @@ public class CompareMode : Game
         RectTransform rectTransform = go.GetComponent<RectTransform>();
         // Moves the panel off-screen to y = -500, and the animator is reset so a later Play starts
         // from the beginning.
-        float Y = -500f;
+        float topButtonInitPos = -500f;
         ani.enabled = false;
         ani.Rebind();
-        rectTransform.anchoredPosition = new Vector2(rectTransform.anchoredPosition.x, Y);
+        rectTransform.anchoredPosition = new Vector2(rectTransform.anchoredPosition.x, topButtonInitPos);
     }
 
     private void ResetDressUp(bool first = false)
@@ -695,7 +695,7 @@ public class CompareMode : Game
         }
     }
 
-    void DisbaleAllChild(GameObject parent)
+    void DisableAllChild(GameObject parent)
     {
         foreach (Transform child in parent.transform)
         {
@@ -730,9 +730,9 @@ public class CompareMode : Game
 
         Destroy(go);
 
-        Animator ani1 = topButtons.GetComponent<Animator>();
-        ani1.enabled = true;
-        ani1.Play("Showing");
+        Animator topButtonsAnim = topButtons.GetComponent<Animator>();
+        topButtonsAnim.enabled = true;
+        topButtonsAnim.Play("Showing");
         yield return null;
     }
 
@@ -756,8 +756,6 @@ public class CompareMode : Game
             GameObject instanceObject = Instantiate(goCurrent.gameObject, canvas.transform);
             instanceObject.transform.position = goCurrent.gameObject.transform.position;
             Destroy(instanceObject.GetComponent<Button>());
-            // Doll need to rotation 
-            Quaternion rotationyz = instanceObject.transform.rotation;
 
             panelDollSelection.SetActive(false);
             // Clear sprite!
@@ -1295,7 +1293,7 @@ public class CompareMode : Game
         }
     }
 
-    public IEnumerator call(EquippableItem willRemoveItem, EquippableItem item)
+    public IEnumerator UnequipAfterReset(EquippableItem willRemoveItem, EquippableItem item)
     {
         // The item flies back first. The actual unequip waits 0.1 s, and the tap lock stays on
         // until then.
@@ -1335,7 +1333,7 @@ public class CompareMode : Game
                 {
                     Animator anim = willRemoveItem.GetComponent<Animator>();
                     anim.SetBool("Back", true);
-                    StartCoroutine(call(willRemoveItem,item));
+                    StartCoroutine(UnequipAfterReset(willRemoveItem,item));
                 }
                 else
                 {
@@ -1351,7 +1349,7 @@ public class CompareMode : Game
         }
         else
         {
-            EquippableItem prefab = doll.EquipItem(item);
+            EquippableItem equippedItem = doll.EquipItem(item);
             AudioUtils.PlaySound(GetComponent<AudioSource>(), audioItemEquipped);
 
             // Range(0, 6) returns 0 to 5, so the extra voice plays on about 1 in 6 equips.
@@ -1364,24 +1362,24 @@ public class CompareMode : Game
             // appear in place with a shine instead.
             if(CanUnequipItemWithoutReplacement(item))
             {
-                prefab.startTarget();
+                equippedItem.startTarget();
 
-                prefab.target = Game.GetCurrentPlatformClickPosition(Camera.main);
-                prefab.startTarget();
+                equippedItem.target = Game.GetCurrentPlatformClickPosition(Camera.main);
+                equippedItem.startTarget();
 
-                Animator anim = prefab.GetComponent<Animator>();
+                Animator anim = equippedItem.GetComponent<Animator>();
                 anim.SetBool("Back", false);
-                StartCoroutine(animAndShin(anim, prefab.gameObject));
+                StartCoroutine(animAndShin(anim, equippedItem.gameObject));
                 itemClickFlag = false;
             }
             else
             {
-                if(prefab.name.StartsWith("hair"))
+                if(equippedItem.name.StartsWith("hair"))
                 {
-                    Animator anim = prefab.GetComponent<Animator>();
+                    Animator anim = equippedItem.GetComponent<Animator>();
                     anim.enabled = true;
                 }
-                Shining(prefab.gameObject, 1.0f);
+                Shining(equippedItem.gameObject, 1.0f);
                 itemClickFlag = false;
             }
         }

@@ -80,9 +80,9 @@ public class DrawMode : Game
         yield return new WaitForSeconds(anim.GetCurrentAnimatorStateInfo(0).length +
                                         anim.GetCurrentAnimatorStateInfo(0).normalizedTime);
         UnityEngine.Object.Destroy(go);
-        Animator animNew = topButtons.GetComponent<Animator>();
-        animNew.enabled = true;
-        animNew.Play("Showing");
+        Animator topButtonsAnim = topButtons.GetComponent<Animator>();
+        topButtonsAnim.enabled = true;
+        topButtonsAnim.Play("Showing");
         yield return null;
     }
 
@@ -107,13 +107,13 @@ public class DrawMode : Game
     GameObject uiCanvasGameObject;
     IEnumerator capture()
     {
-        GameObject ShapesCanvas = GameObject.Find("ShapesCanvas");
-        GameObject UICanvas = GameObject.Find("UICanvas");
-        GameObject Canvas = GameObject.Find("Canvas");
+        GameObject shapesCanvas = GameObject.Find("ShapesCanvas");
+        GameObject uiCanvas = GameObject.Find("UICanvas");
+        GameObject mainCanvas = GameObject.Find("Canvas");
 
-        ShapesCanvas.SetActive(false);
-        UICanvas.SetActive(false);
-        Canvas.SetActive(false);
+        shapesCanvas.SetActive(false);
+        uiCanvas.SetActive(false);
+        mainCanvas.SetActive(false);
 
 
         // Waiting for end of frame lets the three canvases disappear from the rendered frame
@@ -124,9 +124,9 @@ public class DrawMode : Game
         // The picture is written under the name chosen in SaveMyGame, and that name must be set
         // before this coroutine resumes after its wait.
         GameSaveController.SaveMyDraw(saveGameName, texture);
-        ShapesCanvas.SetActive(true);
-        UICanvas.SetActive(true);
-        Canvas.SetActive(true);
+        shapesCanvas.SetActive(true);
+        uiCanvas.SetActive(true);
+        mainCanvas.SetActive(true);
     }
 
 
@@ -333,10 +333,10 @@ public class DrawMode : Game
 
     public void StartGameWithDollName(string dollName, Button dollButton = null)
     {
-        var doll = Resources.Load<GameObject>("Dolls/" + dollName);
-        if (doll)
+        var prefabDoll = Resources.Load<GameObject>("Dolls/" + dollName);
+        if (prefabDoll)
         {
-            StartGameWithDoll(doll, dollButton);
+            StartGameWithDoll(prefabDoll, dollButton);
         }
     }
 
@@ -510,14 +510,14 @@ public class DrawMode : Game
     public void RectReset(GameObject go)
     {
         Animator anim = go.GetComponent<Animator>();
-        RectTransform rects = go.GetComponent<RectTransform>();
+        RectTransform rect = go.GetComponent<RectTransform>();
         // The bar is moved 500 units down with its animator disabled and rebound, so the "Showing"
         // animation starts from hidden.
-        float offset1 = -500;
+        float topButtonInitPos = -500;
 
         anim.enabled = false;
         anim.Rebind();
-        rects.anchoredPosition = new Vector2(rects.anchoredPosition.x, offset1);
+        rect.anchoredPosition = new Vector2(rect.anchoredPosition.x, topButtonInitPos);
     }
 
     private void SetupDollButtons()
@@ -537,16 +537,16 @@ public class DrawMode : Game
 
                 // The non-interactive copy is the visible portrait; the original button stays
                 // clickable but is made transparent (alpha 0).
-                GameObject temp = Instantiate(button.gameObject, button.transform, false);
-                temp.transform.position = button.transform.position;
-                temp.name = temp.name + "_copy";
+                GameObject buttonDollAnim = Instantiate(button.gameObject, button.transform, false);
+                buttonDollAnim.transform.position = button.transform.position;
+                buttonDollAnim.name = buttonDollAnim.name + "_copy";
                 button.color = new Color(255, 255, 255, 0);
-                Destroy(temp.GetComponent<Button>());
+                Destroy(buttonDollAnim.GetComponent<Button>());
                 // Outside BFF mode even-numbered dolls are mirrored; StartGameWithDoll reads this
                 // rotation back to set isRotation180.
                 if (!modeHelper.isBFF && buttonNumber % 2 == 0)
                 {
-                    temp.transform.rotation = Quaternion.Euler(new Vector3(0f, 180f));
+                    buttonDollAnim.transform.rotation = Quaternion.Euler(new Vector3(0f, 180f));
                 }
             }
         }
@@ -614,7 +614,7 @@ public class DrawMode : Game
         panelDollSelection.SetActive(true);
     }
 
-    void DisbaleAllChild(GameObject parent)
+    void DisableAllChild(GameObject parent)
     {
         foreach (Transform child in parent.transform)
         {
@@ -659,34 +659,34 @@ public class DrawMode : Game
                 isRotation180 = false;
             }
 
-            GameObject go = Instantiate(goCurrent.gameObject, canvas.transform);
-            go.transform.position = goCurrent.gameObject.transform.position;
+            GameObject goClone = Instantiate(goCurrent.gameObject, canvas.transform);
+            goClone.transform.position = goCurrent.gameObject.transform.position;
 
-            Destroy(go.GetComponent<Button>());
-            Quaternion temp = go.transform.rotation;
+            Destroy(goClone.GetComponent<Button>());
+            Quaternion rotation = goClone.transform.rotation;
             
             panelDollSelection.SetActive(false);
-            go.GetComponent<Image>().sprite = null;
-            go.GetComponent<Image>().color = new Color(255, 255, 255, 0);
+            goClone.GetComponent<Image>().sprite = null;
+            goClone.GetComponent<Image>().color = new Color(255, 255, 255, 0);
             // The looked-up name matches a copy made from a "(Clone)" button, so the animation
             // only runs for buttons that were instantiated.
-            GameObject to = GameObject.Find(goCurrent.name + "(Clone)_copy");
-            if (to != null)
+            GameObject goCopy = GameObject.Find(goCurrent.name + "(Clone)_copy");
+            if (goCopy != null)
             {
-                if (to.activeInHierarchy)
+                if (goCopy.activeInHierarchy)
                 {
-                    Animator anim = to.GetComponent<Animator>();
+                    Animator anim = goCopy.GetComponent<Animator>();
                     anim.enabled = true;
                     anim.Rebind();
-                    go.transform.localPosition = Vector3.zero;
-                    to.transform.position = go.transform.position;
+                    goClone.transform.localPosition = Vector3.zero;
+                    goCopy.transform.position = goClone.transform.position;
                     // startNow destroys the temporary button only after the portrait animation
                     // ends, then shows the top buttons.
-                    StartCoroutine(startNow(anim, go));
+                    StartCoroutine(startNow(anim, goClone));
                 }
             }
 
-            go.transform.rotation = temp;
+            goClone.transform.rotation = rotation;
         }
         else
         {
@@ -767,11 +767,11 @@ public class DrawMode : Game
         if (WebLinks.CheckUpdate())
         {
             popupUpdate.SetActive(true);
-            var buttons = popupUpdate.GetComponentInChildren<Button>();    
-            buttons.onClick.AddListener(()=>{
+            var buttonUpdate = popupUpdate.GetComponentInChildren<Button>();    
+            buttonUpdate.onClick.AddListener(()=>{
                 WebLinks.StartUpdate();
             });
-            buttons.Select();
+            buttonUpdate.Select();
         }
     }
 

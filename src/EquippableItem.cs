@@ -79,17 +79,17 @@ public class EquippableItem : CheckedMonoBehaviour,IBeginDragHandler, IDragHandl
 
 	public void Shining(GameObject equipItem)
 	{
-		var spiteRenderer = equipItem.GetComponent<SpriteRenderer>();
+		var spriteRenderer = equipItem.GetComponent<SpriteRenderer>();
 
 		starParticle = Instantiate(Game.currentGame.starParticlePrefab, equipItem.transform.position, equipItem.transform.rotation);
 		var particleShining = starParticle.GetComponent<ParticleSystem>();
 		var mainShining = particleShining.main;
-		var sharpeShining = particleShining.shape;
-		sharpeShining.mesh = SpriteToMesh(spiteRenderer.sprite);
+		var shapeShining = particleShining.shape;
+		shapeShining.mesh = SpriteToMesh(spriteRenderer.sprite);
 		mainShining.loop = true;
 		// Width is clamped to 1..5 and truncated before scaling, e.g. width 3.7 gives 3 * 4 = 12
 		// particles, and anything below 1 gives 4.
-		mainShining.maxParticles = (int)Mathf.Clamp(spiteRenderer.bounds.size.x, 1, 5) * 4;
+		mainShining.maxParticles = (int)Mathf.Clamp(spriteRenderer.bounds.size.x, 1, 5) * 4;
 		// Created hidden; OnDrag shows it while the piece moves.
 		starParticle.SetActive(false);
 	}
@@ -115,14 +115,14 @@ public class EquippableItem : CheckedMonoBehaviour,IBeginDragHandler, IDragHandl
 		star.transform.localScale = localScale;
 		var particleShining = star.GetComponent<ParticleSystem>();
 		var mainShining = particleShining.main;
-		var sharpeShining = particleShining.shape;
-		var spiteRenderer = equipItem.GetComponent<SpriteRenderer>();
-		sharpeShining.mesh = SpriteToMesh(spiteRenderer.sprite);
+		var shapeShining = particleShining.shape;
+		var spriteRenderer = equipItem.GetComponent<SpriteRenderer>();
+		shapeShining.mesh = SpriteToMesh(spriteRenderer.sprite);
 		mainShining.loop = true;
-		mainShining.maxParticles = (int)Mathf.Clamp(spiteRenderer.bounds.size.x, 1, 5) * 4;
+		mainShining.maxParticles = (int)Mathf.Clamp(spriteRenderer.bounds.size.x, 1, 5) * 4;
 		star.SetActive(true);
 		Destroy(star, duration);
-		Destroy(sharpeShining.mesh, duration);
+		Destroy(shapeShining.mesh, duration);
 	}
 	#endregion
 	#region EquipToTarget

@@ -42,13 +42,13 @@ public class Gallery : MonoBehaviour
     {
         // Sends the player to the Android home screen rather than quitting, leaving the app
         // running in the background.
-        AndroidJavaClass up = new AndroidJavaClass("android.content.Intent");
+        AndroidJavaClass intentClass = new AndroidJavaClass("android.content.Intent");
         AndroidJavaObject intent = new AndroidJavaObject("android.content.Intent");
-        intent.Call<AndroidJavaObject> ("setAction", up.GetStatic<string> ("ACTION_MAIN"));
-        intent.Call<AndroidJavaObject> ("addCategory", up.GetStatic<string> ("CATEGORY_HOME"));
-        intent.Call<AndroidJavaObject> ("setFlags", up.GetStatic<int> ("FLAG_ACTIVITY_NEW_TASK"));
-        AndroidJavaClass uc = new AndroidJavaClass ("com.unity3d.player.UnityPlayer");
-        AndroidJavaObject currentActivity = uc.GetStatic<AndroidJavaObject> ("currentActivity");
+        intent.Call<AndroidJavaObject> ("setAction", intentClass.GetStatic<string> ("ACTION_MAIN"));
+        intent.Call<AndroidJavaObject> ("addCategory", intentClass.GetStatic<string> ("CATEGORY_HOME"));
+        intent.Call<AndroidJavaObject> ("setFlags", intentClass.GetStatic<int> ("FLAG_ACTIVITY_NEW_TASK"));
+        AndroidJavaClass unityPlayer = new AndroidJavaClass ("com.unity3d.player.UnityPlayer");
+        AndroidJavaObject currentActivity = unityPlayer.GetStatic<AndroidJavaObject> ("currentActivity");
         currentActivity.Call ("startActivity", intent);
     }
 
@@ -69,11 +69,11 @@ public class Gallery : MonoBehaviour
         topButtons.transform.Find("BtnMoreGames").GetComponent<Button>().onClick.AddListener(OnBtnMoreGamesPressed);
 		// With ads removed, the actions button drops 35 units, presumably to fill the freed space.
 		if (Purchaser.isRemoveAds()) {
-			RectTransform transform = topButtons.transform.Find ("BtnActions").GetComponent<RectTransform> ();
-			transform.localPosition = new Vector3 (
-				transform.localPosition.x,
-				transform.localPosition.y - 35,
-				transform.localPosition.z);
+			RectTransform btnActions = topButtons.transform.Find ("BtnActions").GetComponent<RectTransform> ();
+			btnActions.localPosition = new Vector3 (
+				btnActions.localPosition.x,
+				btnActions.localPosition.y - 35,
+				btnActions.localPosition.z);
 		}
     }
 
@@ -101,7 +101,7 @@ public class Gallery : MonoBehaviour
         }
     }
 
-    void DisbaleAllChild(GameObject parent)
+    void DisableAllChild(GameObject parent)
     {
         foreach (Transform child in parent.transform) {
             child.gameObject.SetActive(false);

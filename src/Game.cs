@@ -173,14 +173,14 @@ public abstract class Game : CheckedMonoBehaviour {
     /// </summary>
     public void OnClosePressed()
     {
-        AndroidJavaClass intclass = new AndroidJavaClass("android.content.Intent");
-        AndroidJavaObject intObject = new AndroidJavaObject("android.content.Intent", new System.Object[0]);
-        intObject.Call<AndroidJavaObject>("setAction", intclass.GetStatic<string>("ACTION_MAIN"));
-        intObject.Call<AndroidJavaObject>("addCategory", intclass.GetStatic<string>("CATEGORY_HOME"));
-        intObject.Call<AndroidJavaObject>("setFlags", intclass.GetStatic<int>("FLAG_ACTIVITY_NEW_TASK"));
-        AndroidJavaClass jclass = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        AndroidJavaObject currentActivity = jclass.GetStatic<AndroidJavaObject>("currentActivity");
-        currentActivity.Call("startActivity", intObject);
+        AndroidJavaClass intentClass = new AndroidJavaClass("android.content.Intent");
+        AndroidJavaObject intent = new AndroidJavaObject("android.content.Intent", new System.Object[0]);
+        intent.Call<AndroidJavaObject>("setAction", intentClass.GetStatic<string>("ACTION_MAIN"));
+        intent.Call<AndroidJavaObject>("addCategory", intentClass.GetStatic<string>("CATEGORY_HOME"));
+        intent.Call<AndroidJavaObject>("setFlags", intentClass.GetStatic<int>("FLAG_ACTIVITY_NEW_TASK"));
+        AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+        AndroidJavaObject currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
+        currentActivity.Call("startActivity", intent);
 
     }
 

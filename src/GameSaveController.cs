@@ -16,84 +16,84 @@ public class GameSaveController {
     /// <summary>
     /// Saves my game.
     /// </summary>
-    /// <param name="indentifer">Indentifer.</param>
+    /// <param name="identifier">Identifier.</param>
     /// <param name="serializableObject">Serializable object.</param>
-    public static void SaveMyGame(string indentifer, GameSaveModel gameSaveModel, Texture2D thumb)
+    public static void SaveMyGame(string identifier, GameSaveModel gameSaveModel, Texture2D thumb)
     {
         // Model and thumbnail share the identifier. SaveItem later loads the thumbnail and deletes
         // both by the same file name.
-        SaveGame.Save<GameSaveModel>(indentifer, gameSaveModel, GetGameSettings());
-        SaveGame.SaveImage(indentifer, thumb, GetThumbSettings());
+        SaveGame.Save<GameSaveModel>(identifier, gameSaveModel, GetGameSettings());
+        SaveGame.SaveImage(identifier, thumb, GetThumbSettings());
     }
 
     /// <summary>
     /// Saves my draw.
     /// </summary>
-    /// <param name="indentifer">Indentifer.</param>
+    /// <param name="identifier">Identifier.</param>
     /// <param name="serializableObject">Serializable object.</param>
-    public static void SaveMyDraw(string indentifer, Texture2D draw)
+    public static void SaveMyDraw(string identifier, Texture2D draw)
     {
-        SaveGame.SaveImage(indentifer, draw, GetDrawSettings());
+        SaveGame.SaveImage(identifier, draw, GetDrawSettings());
     }
 
     /// <summary>
     /// Loads my draw.
     /// </summary>
     /// <returns>The my draw.</returns>
-    /// <param name="indentifer">Indentifer.</param>
-    public static Texture2D LoadMyDraw(string indentifer) {
-        return SaveGame.LoadImage(indentifer, GetDrawSettings());
+    /// <param name="identifier">Identifier.</param>
+    public static Texture2D LoadMyDraw(string identifier) {
+        return SaveGame.LoadImage(identifier, GetDrawSettings());
     }
 
 
     /// <summary>
     /// Deletes my game.
     /// </summary>
-    /// <param name="indentifer">Indentifer.</param>
-    public static void DeleteMyGame(string indentifer)
+    /// <param name="identifier">Identifier.</param>
+    public static void DeleteMyGame(string identifier)
     {
         // Game data and thumbnail are always removed. Drawing data is removed only for identifiers
         // containing "_Draw_".
-        SaveGame.Delete(indentifer, GetGameSettings());
-        SaveGame.Delete(indentifer, GetThumbSettings());
-        if(indentifer.Contains("_Draw_"))
-            SaveGame.Delete(indentifer, GetDrawSettings());
+        SaveGame.Delete(identifier, GetGameSettings());
+        SaveGame.Delete(identifier, GetThumbSettings());
+        if(identifier.Contains("_Draw_"))
+            SaveGame.Delete(identifier, GetDrawSettings());
     }
 
     /// <summary>
-    /// Determines whether game save with the specified indentifer exists.
+    /// Determines whether game save with the specified identifier exists.
     /// </summary>
-    /// <returns><c>true</c> if exists the specified indentifer; otherwise, <c>false</c>.</returns>
-    /// <param name="indentifer">Game Indentifer.</param>
-    public static bool ExistsGame(string indentifer)
+    /// <returns><c>true</c> if exists the specified identifier; otherwise, <c>false</c>.</returns>
+    /// <param name="identifier">Game Identifier.</param>
+    public static bool ExistsGame(string identifier)
     {
-        return SaveGame.Exists(indentifer, GetGameSettings());
+        return SaveGame.Exists(identifier, GetGameSettings());
     }
 
     /// <summary>
     /// Loads my game.
     /// </summary>
     /// <returns>The my game.</returns>
-    /// <param name="indentifer">Indentifer.</param>
-    public static GameSaveModel LoadMyGame(string indentifer)
+    /// <param name="identifier">Identifier.</param>
+    public static GameSaveModel LoadMyGame(string identifier)
     {
         // The null argument is the value returned when no save exists under this identifier.
-        return SaveGame.Load<GameSaveModel>(indentifer, null, GetGameSettings());
+        return SaveGame.Load<GameSaveModel>(identifier, null, GetGameSettings());
     }
 
     /// <summary>
-    /// Determines whether this instance exists the specified indentifer.
+    /// Determines whether this instance exists the specified identifier.
     /// </summary>
-    /// <returns><c>true</c> if this instance exists the specified indentifer; otherwise, <c>false</c>.</returns>
-    /// <param name="indentifer">Indentifer.</param>
-    public static bool ExistsThumb(string indentifer)
+    /// <returns><c>true</c> if this instance exists the specified identifier; otherwise, <c>false</c>.</returns>
+    /// <param name="identifier">Identifier.</param>
+    public static bool ExistsThumb(string identifier)
     {
-        return SaveGame.Exists(indentifer, GetThumbSettings());
+        return SaveGame.Exists(identifier, GetThumbSettings());
     }
 
-    public static Texture2D LoadMyThumb(string indentifer)
+    public static Texture2D LoadMyThumb(string identifier)
     {
-        return SaveGame.LoadImage(indentifer, GetThumbSettings());
+        return SaveGame.LoadImage(identifier, GetThumbSettings());
     }
 
 

@@ -42,10 +42,10 @@ public class MovingTest : MonoBehaviour
     /// <summary>
     /// Snaps back to the start point; pass true to replay the slide.
     /// </summary>
-    public void AnimationRebind(bool excute = false)
+    public void AnimationRebind(bool execute = false)
     {
         rectTransform.anchoredPosition = from;
-        if (excute)
+        if (execute)
             StartCoroutine(StartMoving());
     }
     public IEnumerator SmoothMove(Vector3 startpos, Vector3 endpos, float seconds)

@@ -143,9 +143,9 @@ public class PuzzleMode : Game {
 		// 1.2 s.
 		yield return new WaitForSeconds(anim.GetCurrentAnimatorStateInfo(0).length + anim.GetCurrentAnimatorStateInfo(0).normalizedTime);
 		Destroy(go);
-		Animator ani1 = topButtons.GetComponent<Animator>();
-		ani1.enabled = true;
-		ani1.Play("Showing");
+		Animator topButtonsAnim = topButtons.GetComponent<Animator>();
+		topButtonsAnim.enabled = true;
+		topButtonsAnim.Play("Showing");
 		yield return null;
 	}
 
@@ -170,18 +170,18 @@ public class PuzzleMode : Game {
 		}
 
 
-		GameObject SpriteMask = Resources.Load<GameObject>("Prefab/Global_CTRL");
-		if(SpriteMask!=null){
+		GameObject spriteMask = Resources.Load<GameObject>("Prefab/Global_CTRL");
+		if(spriteMask!=null){
 			SpriteRenderer dollObjSpRenderer = dollObj.GetComponent<SpriteRenderer>();
-			GameObject SpriteMaskCopy = Instantiate(SpriteMask, dollObj.transform, false);
-			MyMesh mesh = SpriteMaskCopy.GetComponentInChildren<MyMesh>();
+			GameObject spriteMaskCopy = Instantiate(spriteMask, dollObj.transform, false);
+			MyMesh mesh = spriteMaskCopy.GetComponentInChildren<MyMesh>();
 			mesh.SetSpriteRenderer (dollObjSpRenderer, isRotation180);
 			if (isRotation180) {
-				SpriteMaskCopy.transform.rotation = Quaternion.Euler (Vector3.zero);
+				spriteMaskCopy.transform.rotation = Quaternion.Euler (Vector3.zero);
 				mesh.gameObject.transform.localScale = new Vector3(1, -1, 1);
 			}
 
-			SpriteMaskCopy.layer = LayerMask.NameToLayer("MiddleCamera");
+			spriteMaskCopy.layer = LayerMask.NameToLayer("MiddleCamera");
 			mesh.gameObject.layer = LayerMask.NameToLayer("MiddleCamera");
 
 			// Copies the doll's sorting order so the mesh draws in the doll's place relative to
@@ -241,14 +241,14 @@ public class PuzzleMode : Game {
 		// equipped earlier count toward it, so fewer random items may be added.
 		int numberRandomItem = gameLevel + 2;
 		foreach (EquippableItem item in itemsEquippedTempDoll) {
-			EquippableItem temp = doll.EquipItem (item);
+			EquippableItem equippedItem = doll.EquipItem (item);
 			// Background items are equipped but never scattered; they still count toward the target.
-			if (!temp.name.StartsWith ("bg_") && CanUnequipItemWithoutReplacement (item)) {
+			if (!equippedItem.name.StartsWith ("bg_") && CanUnequipItemWithoutReplacement (item)) {
 				// Random items take scatter positions from the start of listRandomPosition, while
 				// EquipDefaultItems takes them from the end. The two sets meet in the middle, so
 				// the list must hold enough entries for both together.
-				temp.transform.position = modeHelper.listRandomPosition [listIndex].position; 
-				temp.CreateOutLine ();
+				equippedItem.transform.position = modeHelper.listRandomPosition [listIndex].position; 
+				equippedItem.CreateOutLine ();
 				listIndex++;
 			}
 			// GetNumberCurrentDisplayedItems is checked after each equip, so the loop stops as
@@ -261,8 +261,8 @@ public class PuzzleMode : Game {
 	}
 
 	public void Shining(GameObject equipItem, float duration = 2f) {
-		GameObject partcleObj = Instantiate(starParticle, equipItem.transform.position, equipItem.transform.rotation);
-		ParticleSystem particle = partcleObj.GetComponent<ParticleSystem>();
+		GameObject particleObj = Instantiate(starParticle, equipItem.transform.position, equipItem.transform.rotation);
+		ParticleSystem particle = particleObj.GetComponent<ParticleSystem>();
 		ParticleSystem.MainModule main = particle.main;
 		ParticleSystem.ShapeModule shape = particle.shape;
 
@@ -271,7 +271,7 @@ public class PuzzleMode : Game {
 		// The cast applies after the clamp, so the width is truncated to 1..5 and maxParticles is
 		// 4..20. A sprite 2.7 units wide gives 2 * 4 = 8.
 		main.maxParticles = (int) Mathf.Clamp(sRenderer.bounds.size.x, 1, 5) * 4;
-		Destroy(partcleObj, duration);
+		Destroy(particleObj, duration);
 	}
 
 	private Mesh SpriteToMesh(Sprite sprite)
@@ -417,7 +417,7 @@ public class PuzzleMode : Game {
 		}
 	}
 
-	private void DisbaleAllChild(GameObject parent) {
+	private void DisableAllChild(GameObject parent) {
 		foreach (Transform trans in parent.transform) {
 			trans.gameObject.SetActive(false);
 		}
@@ -498,18 +498,18 @@ public class PuzzleMode : Game {
 		Shining (dollObj, 2);
 
 		//Create MaskSprite
-		GameObject SpriteMask = Resources.Load<GameObject>("Prefab/Global_CTRL");
-		if(SpriteMask!=null){
+		GameObject spriteMask = Resources.Load<GameObject>("Prefab/Global_CTRL");
+		if(spriteMask!=null){
 			SpriteRenderer dollObjSpRenderer = dollObj.GetComponent<SpriteRenderer>();
-			GameObject SpriteMaskCopy = Instantiate(SpriteMask, dollObj.transform, false);
-			MyMesh mesh = SpriteMaskCopy.GetComponentInChildren<MyMesh>();
+			GameObject spriteMaskCopy = Instantiate(spriteMask, dollObj.transform, false);
+			MyMesh mesh = spriteMaskCopy.GetComponentInChildren<MyMesh>();
 			mesh.SetSpriteRenderer (dollObjSpRenderer, isRotation180);
 			if (isRotation180) {
-				SpriteMaskCopy.transform.rotation = Quaternion.Euler (Vector3.zero);
+				spriteMaskCopy.transform.rotation = Quaternion.Euler (Vector3.zero);
 				mesh.gameObject.transform.localScale = new Vector3(1, -1, 1);
 			}
 
-			SpriteMaskCopy.layer = LayerMask.NameToLayer("MiddleCamera");
+			spriteMaskCopy.layer = LayerMask.NameToLayer("MiddleCamera");
 			mesh.gameObject.layer = LayerMask.NameToLayer("MiddleCamera");
 
 			mesh.GetComponent<Renderer>().sortingOrder = dollObjSpRenderer.sortingOrder;
@@ -655,23 +655,23 @@ public class PuzzleMode : Game {
 		// slots with RandomItemForDoll, which counts up from 0.
 		int listIndex = modeHelper.listRandomPosition.Length - 1;
 		foreach (EquippableItem item in itemsEquippedByDefault) {
-			EquippableItem temp = doll.EquipItem (item);
-			if (!temp.name.StartsWith ("bg_")) {
+			EquippableItem equippedItem = doll.EquipItem (item);
+			if (!equippedItem.name.StartsWith ("bg_")) {
 				if (CanUnequipItemWithoutReplacement (item)) {
 
-				temp.transform.position = modeHelper.listRandomPosition [listIndex].position; 
-					temp.CreateOutLine ();
+				equippedItem.transform.position = modeHelper.listRandomPosition [listIndex].position; 
+					equippedItem.CreateOutLine ();
 					listIndex--;
 				}
 			}
 		}
 
 		foreach (EquippableItem item in doll.defaultDollSpecificItems) {
-			EquippableItem temp = doll.EquipItem (item);
-			if (!temp.name.StartsWith ("bg_")) {
+			EquippableItem equippedItem = doll.EquipItem (item);
+			if (!equippedItem.name.StartsWith ("bg_")) {
 				if (CanUnequipItemWithoutReplacement (item)) {
-					temp.transform.position = modeHelper.listRandomPosition [listIndex].position; 
-					temp.CreateOutLine ();
+					equippedItem.transform.position = modeHelper.listRandomPosition [listIndex].position; 
+					equippedItem.CreateOutLine ();
 					listIndex--;
 				}
 

@@ -848,10 +848,10 @@ public class RewardVideoAds : MonoBehaviour
             {
                 // Used only when the camera has no GameDressUp component, which covers the compare
                 // screen.
-                CompareMode compareModel = GameObject.Find("Camera").GetComponent<CompareMode>();
-                if (compareModel != null)
+                CompareMode compareMode = GameObject.Find("Camera").GetComponent<CompareMode>();
+                if (compareMode != null)
                 {
-                    compareModel.SetUnlockedButtonStatus();
+                    compareMode.SetUnlockedButtonStatus();
                 }
             }
         }

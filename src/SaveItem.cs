@@ -12,9 +12,9 @@ public class SaveItem : MonoBehaviour {
     void Start () {
         // Splits the name built by Game.GetSaveName: index 1 is the scene, 2 to 4 are game, mode
         // and level. An underscore inside any of those parts shifts every later index.
-        var name = file.Name.Split(new[] { "_" }, System.StringSplitOptions.None);
-        nameText.text = name[2] + " " + name[3] + " " + name[4] + "\n" + file.LastWriteTime.ToString("MMM d, HH:mm");
-        scenesName = name[1];
+        var nameParts = file.Name.Split(new[] { "_" }, System.StringSplitOptions.None);
+        nameText.text = nameParts[2] + " " + nameParts[3] + " " + nameParts[4] + "\n" + file.LastWriteTime.ToString("MMM d, HH:mm");
+        scenesName = nameParts[1];
         var texture = GameSaveController.LoadMyThumb(file.Name);
         image.sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
     }

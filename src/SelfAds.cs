@@ -133,8 +133,8 @@ public class SelfAds : MonoBehaviour
 		if (string.IsNullOrEmpty (www.error)) {
 			// The first three bytes of the response are dropped before parsing, as a UTF-8 byte
 			// order mark would be. The response must be at least three bytes long.
-			string Encoding = System.Text.Encoding.UTF8.GetString (www.bytes, 3, www.bytes.Length-3);
-			listAds = JsonUtility.FromJson<SelfAdsList> (Encoding);
+			string json = System.Text.Encoding.UTF8.GetString (www.bytes, 3, www.bytes.Length-3);
+			listAds = JsonUtility.FromJson<SelfAdsList> (json);
 			isAdsLoaded = true;
 
 			// The shared asset version is taken from whichever config finished loading last.
