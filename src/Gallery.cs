@@ -92,7 +92,7 @@ public class Gallery : MonoBehaviour
             var file = files[i];
             // Only files whose names start with "DUS" become list entries; other saves in the same
             // folder are skipped.
-            if (!file.Name.StartsWith("DUS")) {
+            if (!file.Name.StartsWith(Game.PREFIX_SAVE_NAME)) {
                 continue;
             }
 

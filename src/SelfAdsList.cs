@@ -24,7 +24,7 @@ public class SelfAdsList
 			// On Android the store link is rebuilt from appId every time, overwriting any
 			// configured URL. Other platforms use appLinkUrl as given.
 			if (Application.platform == RuntimePlatform.Android) {
-				appLinkUrl = "market://details?id=" + appId;
+				appLinkUrl = WebLinks.ANDROID_LISTING + appId;
 			}
 			return appLinkUrl;
 		}
@@ -44,10 +44,10 @@ public class SelfAdsList
 	public static IEnumerator LoadIconImage(Image icon, SelfAdsItem adItem)
 	{
 		if (MyAssetBundle == null) {
-			string url = "https://configs.adhost.example/ads/selfadsandroid.unity3d";
+			string url = SelfAds.CONFIG_WEBSITE + "selfadsandroid.unity3d";
 			// iOS has its own bundle, named like its config.
 			if (Application.platform == RuntimePlatform.IPhonePlayer) {
-				url = "https://configs.adhost.example/ads/selfadsios.unity3d";
+				url = SelfAds.CONFIG_WEBSITE + "selfadsios.unity3d";
 			}
 			// The bundle is cached under the config's version. A newer bundle is downloaded only when
 			// that number changes.
