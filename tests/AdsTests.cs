@@ -42,7 +42,7 @@ public class AdsTests : GameTest
         }
     }
 
-    // Job 9: with the config the networks start, interstitials preload from 5 s, banners rotate from 10 s every 30 s.
+    // With the config the networks start, interstitials preload from 5 s, banners rotate from 10 s every 30 s.
     [Fact]
     public void AdsStartWhenTheConfigIsFound()
     {
@@ -67,7 +67,7 @@ public class AdsTests : GameTest
         NoExceptions();
     }
 
-    // Job 9 and 12 rules: a missing config shows one Audience Network banner and is retried every 30 s,
+    // A missing config shows one Audience Network banner and is retried every 30 s,
     // 15 more times; ConfigLoader then keeps the built-in links and no update is forced.
     [Fact]
     public void MissingConfigIsRetriedAndLinksFallBack()
@@ -92,7 +92,7 @@ public class AdsTests : GameTest
         NoExceptions();
     }
 
-    // Job 9 rule: after the ad-free purchase there is no config fetch, no network, and the AdsPanel is hidden.
+    // After the ad-free purchase there is no config fetch, no network, and the AdsPanel is hidden.
     [Fact]
     public void AdFreeSkipsConfigAndNetworks()
     {
@@ -111,7 +111,7 @@ public class AdsTests : GameTest
         NoExceptions();
     }
 
-    // Job 9 rule: interstitials are requested after save, screenshot and reset, and on every 30th item tap in Compare.
+    // Interstitials are requested after save, screenshot and reset, and on every 30th item tap in Compare.
     [Fact]
     public void InterstitialsAfterSaveScreenshotResetAndThirtiethTap()
     {
@@ -138,7 +138,7 @@ public class AdsTests : GameTest
         NoExceptions();
     }
 
-    // Job 10: the panel shows the product name; the marker file reveals Control, clears the scene, and
+    // The panel shows the product name; the marker file reveals Control, clears the scene, and
     // each number shows its network's ad when ready (1 and 5 never load, 8 is no network).
     [Fact]
     public void AdTestPanelShowsEachNetwork()
@@ -191,7 +191,7 @@ public class AdsTests : GameTest
         NoExceptions();
     }
 
-    // Job 11 (and mend 6 of issue 5): the promo icon rotates every 30 s and opens the app's store link,
+    // The promo icon rotates every 30 s and opens the app's store link,
     // the full-screen promo shows a random app, and the gift box shows a feature app.
     [Fact]
     public void PromotionRotatesAndOpensStoreLinks()
@@ -228,7 +228,7 @@ public class AdsTests : GameTest
         NoExceptions();
     }
 
-    // Job 11 rule: with no feature apps the gift box falls back to the items; on iOS the list and icons are the
+    // With no feature apps the gift box falls back to the items; on iOS the list and icons are the
     // iOS ones and links are appLinkUrl.
     [Fact]
     public void GiftBoxFallsBackToItems()
@@ -247,7 +247,7 @@ public class AdsTests : GameTest
         NoExceptions();
     }
 
-    // Job 12: rate, more games and the gift box open the platform's links with the remote values, and
+    // Rate, more games and the gift box open the platform's links with the remote values, and
     // 15 s into a mode a forced newer version shows the update popup.
     [Fact]
     public void WebLinksAndForcedUpdate()
@@ -270,7 +270,7 @@ public class AdsTests : GameTest
         NoExceptions();
     }
 
-    // Job 12 rules: Android and iOS links, remote values over built-in ones (missing keys keep them), and
+    // Android and iOS links, remote values over built-in ones (missing keys keep them), and
     // CheckUpdate's popup at 15 s opening the remote update link.
     [Fact]
     public void LinksPerPlatformAndUpdateTiming()

@@ -32,7 +32,7 @@ public class EffectsTests : GameTest
             expected + " vs " + actual);
     }
 
-    // Job 15: a pinch zooms the Draw camera, never below 0.1; a save brings zoom and position back.
+    // A pinch zooms the Draw camera, never below 0.1; a save brings zoom and position back.
     [Fact]
     public void PinchZoomsAndASaveRestoresTheZoom()
     {
@@ -56,7 +56,7 @@ public class EffectsTests : GameTest
         NoExceptions();
     }
 
-    // Job 16: in Compare the panels slide in from -500 and bounce, the outline shines, the doll's skin and bones follow.
+    // In Compare the panels slide in from -500 and bounce, the outline shines, the doll's skin and bones follow.
     [Fact]
     public void ComparePanelsSlideInAndTheDollIsSkinned()
     {

@@ -14,7 +14,7 @@ public class MenuTests : GameTest
 {
     const string Go = "Canvas/PopupGoToScene(Clone)/";
 
-    // Job 1: Normal mode, the "Go ..." popup, the loading screen, the scene in the chosen mode.
+    // Normal mode, the "Go ..." popup, the loading screen, the scene in the chosen mode.
     [Fact]
     public void MenuOpensTheSceneInTheChosenMode()
     {
@@ -35,7 +35,7 @@ public class MenuTests : GameTest
         NoExceptions();
     }
 
-    // Job 2: toggles saved, music stops, no effects with sound off, one music player across scenes, and
+    // Toggles saved, music stops, no effects with sound off, one music player across scenes, and
     // the Gallery's music follows the switch.
     [Fact]
     public void TogglesSilenceMusicAndEffectsAcrossScenes()
@@ -123,7 +123,7 @@ public class MenuTests : GameTest
             .Select(i => "" + (System.Array.IndexOf(words, TextAt("Canvas/PopupParental(Clone)/Word" + i)) + 1)).ToArray();
     }
 
-    // Job 13: the right digits close the gate and open the parents' area.
+    // The right digits close the gate and open the parents' area.
     [Fact]
     public void ParentalGateOpensTheParentsArea()
     {
@@ -161,7 +161,7 @@ public class MenuTests : GameTest
         NoExceptions();
     }
 
-    // Job 14: Escape (Android back) opens the exit popup; Exit sends the Android home intent.
+    // Escape (Android back) opens the exit popup; Exit sends the Android home intent.
     [Fact]
     public void EscapeThenExitGoesToTheHomeScreen()
     {

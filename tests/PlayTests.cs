@@ -51,7 +51,7 @@ public class PlayTests : GameTest
 
     static bool Locked(int item) { return Find(Items + item + "/Lock").activeSelf; }
 
-    // Job 3: level 1 shows 3 pieces, the background among them (seed 5); Baby snaps pieces within 0.2
+    // Level 1 shows 3 pieces, the background among them (seed 5); Baby snaps pieces within 0.2
     // while dragging; all placed, Next pulses and wins; Continue starts level 2 with one piece more.
     [Fact]
     public void PuzzleBabyPiecesSnapAndContinueToTheNextLevel()
@@ -82,7 +82,7 @@ public class PlayTests : GameTest
         NoExceptions();
     }
 
-    // Job 3 rule: Normal never snaps; Next checks, plays the fail sound and shakes only the misplaced piece.
+    // Normal never snaps; Next checks, plays the fail sound and shakes only the misplaced piece.
     [Fact]
     public void PuzzleNormalChecksOnlyOnNextAndShakesMisplacedPieces()
     {
@@ -111,7 +111,7 @@ public class PlayTests : GameTest
         NoExceptions();
     }
 
-    // Job 4: the model wears one item per group, the panels fill from the groups, a wrong outfit fails
+    // The model wears one item per group, the panels fill from the groups, a wrong outfit fails
     // and a copy of the model wins.
     [Fact]
     public void CompareCopyingTheModelWins()
@@ -147,7 +147,7 @@ public class PlayTests : GameTest
         NoExceptions();
     }
 
-    // Job 4 rules: equipping replaces by slot, a tap takes an item off (not the hair), the model's
+    // Equipping replaces by slot, a tap takes an item off (not the hair), the model's
     // background hides while it is small, a null doll never matches, every 30th tap shows an interstitial.
     [Fact]
     public void CompareEquipsBySlotAndCountsTaps()
@@ -188,7 +188,7 @@ public class PlayTests : GameTest
         NoExceptions();
     }
 
-    // Job 4 rule: in Normal the help button (which zooms the model) hides after three zooms.
+    // In Normal the help button (which zooms the model) hides after three zooms.
     [Fact]
     public void CompareNormalHidesHelpAfterThreeZooms()
     {
@@ -199,7 +199,7 @@ public class PlayTests : GameTest
         Assert.False(Find("Canvas/BtnHelp").activeSelf);
     }
 
-    // Job 4 rule (issue 5, mend 5): each new model wears one item of each group, the last ones included.
+    // Each new model wears one item of each group, the last ones included.
     [Fact]
     public void CompareModelPicksFromWholeGroups()
     {
@@ -223,7 +223,7 @@ public class PlayTests : GameTest
         NoExceptions();
     }
 
-    // Job 5: with the networks started by the remote config, a locked item plays a reward ad, unlocks,
+    // With the networks started by the remote config, a locked item plays a reward ad, unlocks,
     // is worn, and stays unlocked in a new round.
     [Fact]
     public void LockedItemUnlocksThroughRewardVideo()
@@ -248,7 +248,7 @@ public class PlayTests : GameTest
         NoExceptions();
     }
 
-    // Job 5 rule: the last third of each group is locked; an "Unlocked_G__I" pref unlocks that item only;
+    // The last third of each group is locked; an "Unlocked_G__I" pref unlocks that item only;
     // the unlock-all purchase unlocks all.
     [Fact]
     public void LastThirdIsLockedUntilUnlocked()
@@ -273,7 +273,7 @@ public class PlayTests : GameTest
         Assert.False(Locked(2));
     }
 
-    // Job 5 rule: the reward rotation moves on to the next ready network, each shown ad unlocks its
+    // The reward rotation moves on to the next ready network, each shown ad unlocks its
     // item, and with nothing ready the notice shows and the item stays locked.
     [Fact]
     public void RewardRotationUnlocksOrNotifies()

@@ -55,7 +55,7 @@ public class SaveTests : GameTest
             .Select(i => i.name + i.transform.position).OrderBy(s => s).ToArray();
     }
 
-    // Job 6: the doll becomes colourable shapes with outlines; colour, clean, save, reload from the Gallery.
+    // The doll becomes colourable shapes with outlines; colour, clean, save, reload from the Gallery.
     [Fact]
     public void DrawColoursSavesAndReloads()
     {
@@ -95,7 +95,7 @@ public class SaveTests : GameTest
         NoExceptions();
     }
 
-    // Job 7: a Puzzle save shows in the Gallery, opens its scene with doll, items, zoom and mode, and is deleted.
+    // A Puzzle save shows in the Gallery, opens its scene with doll, items, zoom and mode, and is deleted.
     [Fact]
     public void PuzzleSaveOpensAndDeletesFromGallery()
     {
@@ -124,7 +124,7 @@ public class SaveTests : GameTest
         NoExceptions();
     }
 
-    // Job 8: the button hides the UI, writes the picture, shows the UI and Share; Share shares only the latest.
+    // The button hides the UI, writes the picture, shows the UI and Share; Share shares only the latest.
     [Fact]
     public void ScreenshotIsSavedAndShared()
     {
@@ -146,7 +146,7 @@ public class SaveTests : GameTest
         NoExceptions();
     }
 
-    // Job 7 rules: Gallery lists DUS files newest first as "GAME MODE LEVEL" and date; only "_Draw_" deletes a drawing.
+    // Gallery lists DUS files newest first as "GAME MODE LEVEL" and date; only "_Draw_" deletes a drawing.
     [Fact]
     public void GalleryFiltersOrdersSplitsAndDeletes()
     {
@@ -178,7 +178,7 @@ public class SaveTests : GameTest
         NoExceptions();
     }
 
-    // Job 7 rules: the save name; a Compare save restores camera and level; no stored position or a zero zoom keeps the camera's.
+    // The save name; a Compare save restores camera and level; no stored position or a zero zoom keeps the camera's.
     [Fact]
     public void SaveRoundTripKeepsCameraWhenNotStored()
     {
@@ -210,7 +210,7 @@ public class SaveTests : GameTest
         NoExceptions();
     }
 
-    // Job 8 rules: an unwritable album fails after 5 s; Android asks for the permission; K writes photo.png, opens Gallery.
+    // An unwritable album fails after 5 s; Android asks for the permission; K writes photo.png, opens Gallery.
     [Fact]
     public void ScreenshotFailsAsksPermissionAndTakesPhoto()
     {
