@@ -1313,7 +1313,7 @@ public class CompareMode : Game
     public void ToggleItemEquippedState(EquippableItem item, GameObject btnItem)
     {
         // Taps are ignored until the previous toggle finishes. Every branch below clears the flag,
-        // immediately or in call().
+        // immediately or in UnequipAfterReset().
         if(itemClickFlag)
         {
             return;
